@@ -1,0 +1,7 @@
+using UnityEngine;
+//*  音效表
+
+public class AudioSheetData : WSheetData<AudioRowData>{
+
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+//*  球球颜色转换表
+
+public class BallcolorSheetData : WSheetData<BallcolorRowData>{
+
+
+}

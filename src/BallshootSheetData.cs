@@ -1,0 +1,5 @@
+using UnityEngine;
+//*  车道球分数表
+
+public class BallshootSheetData : WSheetData<BallshootRowData>{
+}

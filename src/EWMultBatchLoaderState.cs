@@ -1,0 +1,8 @@
+public enum EWMultBatchLoaderState
+{
+/// <summary>
+/// Batch loader progress.
+/// </summary>
+Waiting,
+Loading,
+Complete}

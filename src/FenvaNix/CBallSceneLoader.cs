@@ -1,0 +1,66 @@
+using UnityEngine;
+
+namespace FenvaNix
+{
+	/// <summary>
+	/// Scene loader base for the ball scene. It adds nothing to WSceneLoader.
+	/// </summary>
+	public class CBallSceneLoader : WSceneLoader
+	{
+		public CBallSceneLoader()
+		{
+		}
+	}
+}
+
+public class StandardSceneLoader : FenvaNix.CBallSceneLoader
+{
+	/// <summary>
+	/// Passes the base result through unchanged.
+	/// </summary>
+	public override bool Enter(params object[] args)
+	{
+		if (base.Enter(args))
+		{
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The base loading runs first, so sheet data exists before the rows below are read.
+	/// </summary>
+	protected override void LoadOtherAssets()
+	{
+		base.LoadOtherAssets();
+
+        BallRowData brd = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BallSheetData>().GetRowData(FenvaNix.MyDefine.Audio_BallHitBoard);
+        // Pools one ball entity per starting ball, so the first shots need no new instances.
+        WEntry.instance.GetLogic<WEntityPool>().Preload(brd.ballPath, (uint)this.sceneRowData.initBallCount, null, new object[0]);
+        BoardRowData brd2 = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BoardSheetData>().GetRowData(FenvaNix.MyDefine.Audio_BallHitBoard);
+        WEntry.instance.GetLogic<WEntityPool>().Preload(brd2.resPath, (uint)1, null, new object[0]);
+        BuffSheetData sheetData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BuffSheetData>();
+        // Pools one instance of every buff listed in the buff sheet.
+        foreach (BuffRowData data in sheetData.key2RowDataDict.Values)
+        {
+            WEntry.instance.GetLogic<WEntityPool>().Preload(data.buffPath, 1, null, new object[0]);
+        }
+        EffectSheetData data00 = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>();
+        foreach (EffectRowData data0 in data00.key2RowDataDict.Values)
+        {
+            // Pools ten of every effect in the effect sheet.
+            WEntry.instance.GetLogic<WEffectPool>().Preload(data0.resPath, 10, null, new object[0]);
+        }
+        // Pools UI parts for the floating score, gold and buff texts. ShopItem gets 30, the rest
+        // get 10 each.
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("Text_addScore", UIAssetType.Component), 10, null, new object[0]);
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("Img_addGold", UIAssetType.Component), 10, null, new object[0]);
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("Text_getBuff", UIAssetType.Component), 10, null, new object[0]);
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("ShopItem", UIAssetType.Component), 30, null, new object[0]);
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("RedCountDownProp", UIAssetType.Component), 10, null, new object[0]);
+        WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<FenvaNix.UIManager>().GetUIAssetShortPath("GreenCountDownProp", UIAssetType.Component), 10, null, new object[0]);
+        // Atlases must be loaded before GameAtlasPool.GetSprite can return sprites from them.
+        WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().PreloadUGUIAtlas(FenvaNix.EAtlasType.ball_atlas);
+        WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().PreloadUGUIAtlas(FenvaNix.EAtlasType.ui);
+	}
+}

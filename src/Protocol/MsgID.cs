@@ -1,0 +1,26 @@
+namespace Protocol {
+#if !UNITY
+	[global::ProtoBuf.ProtoContract(Name=@"MsgID")]
+	public enum MsgID
+	{
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"Min", Value=1000)]
+		Min = 1000,
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"CLIENT_CONNECTED", Value=1001)]
+		CLIENT_CONNECTED = 1001,
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"CLIENT_CONNECT_FAILED", Value=1002)]
+		CLIENT_CONNECT_FAILED = 1002,
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"CLIENT_DISCONNECT", Value=1003)]
+		CLIENT_DISCONNECT = 1003,
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"CLIENT_NO_RESPONSE", Value=1004)]
+		CLIENT_NO_RESPONSE = 1004,
+		
+		[global::ProtoBuf.ProtoEnum(Name=@"ERIC_TEST", Value=1005)]
+		ERIC_TEST = 1005
+	}
+#endif
+}

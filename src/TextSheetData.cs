@@ -1,0 +1,9 @@
+using UnityEngine;
+[System.Serializable]
+public class TextRowData : WRowData {
+    public string chinese;
+    public string english;
+}
+public class TextSheetData : WSheetData<TextRowData>
+{
+}
