@@ -138,6 +138,7 @@ public class BuffBase : CBallEntity
         if (collider2D != null)
         {
             _trigger2DDivertor.onTriggerEnter2D += onTriggerEnter2D;
+            _trigger2DDivertor.onTriggerExit2D += onTriggerExit2D;
         }
     }
     
@@ -223,6 +224,10 @@ public class BuffBase : CBallEntity
             _curScene.OnEnterBuff(this, collider.gameObject);
         }
     }
+    public void onTriggerExit2D(Collider2D collider)
+    {
+        _curScene.OnLeaveBuff(this, collider.gameObject);
+    }
     /// <summary>
     /// Pops to 1.2 scale and back over 0.4 s and forwards the hit to any countdown props.
     /// </summary>
@@ -260,6 +265,7 @@ public class BuffBase : CBallEntity
         if (_trigger2DDivertor)
         {
             _trigger2DDivertor.onTriggerEnter2D -= onTriggerEnter2D;
+            _trigger2DDivertor.onTriggerExit2D -= onTriggerExit2D;
         }
         
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 using FenvaNix;
 using System.Collections.Generic;
 using DG.Tweening;
-using FenvaNix.MyEnum;
+using static FenvaNix.MyEnum;
 
 /// <summary>
 /// Owns every BuffBase in the scene: the fixed environment triggers spawned once, plus one random

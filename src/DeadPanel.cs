@@ -42,7 +42,7 @@ public class DeadPanel : CBallPanel
             MagicSingleton<MagicSdk>.Instance.ShowVideo();
             // Killing the countdown first keeps its OnComplete from also calling OnGameOver after
             // the revive.
-            DOTween.Kill(_curCountDownTween);
+            _curCountDownTween.Kill();
             Close();
             _curScene.OnReborn();
         });

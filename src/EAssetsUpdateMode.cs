@@ -9,5 +9,7 @@ public enum EAssetsUpdateMode{
     /** 只在wifi时下载 */
     Wifi,
     /** 不检查更新 */
-    Off
+    Off,
+    /** 强制更新, 更新不完整时重试且不能进入游戏 */
+    Force
 }

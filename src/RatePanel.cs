@@ -32,7 +32,7 @@ public class RatePanel : CBallPanel
     public override void Close(bool direct = false)
     {
         // Clears the lit stars so the next opening starts with none selected.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; _init && i < 5; i++)
         {
             StarImg[i].gameObject.SetActive(false);
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WLib;
 using FenvaNix;
 using WCL;
 using DG.Tweening;

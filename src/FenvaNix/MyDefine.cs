@@ -91,6 +91,7 @@ namespace FenvaNix
         public const int LayerRightAreaBall = 16;
         public const int LayerTopAreaBall = 17;
         public const int LayerU = 18;
+        public enum Layer { channel = 11, BottomBoard = 16, ball = 17 }
         #endregion
 
         //Constants

@@ -1,0 +1,103 @@
+// The host example: stands in for Unity's player, which loads the boot scene and feeds input and
+// frames. It makes the boot scene's bare named objects, adds the game's entry and steps frames;
+// input, triggers and collisions (the physics engine's part) are delivered by name.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class GameHost {
+
+    // The boot scene: the entry's object with Canvas, UICamera and an EventSystem, and the game scene's Obstacle and PreventFall.
+    public static CBallEntry Boot() {
+        Player.Reset();
+        GameObject root = new GameObject("CBallEntry");
+        GameObject canvas = Child(root, "Canvas");
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasScaler>();
+        Child(root, "UICamera").AddComponent<Camera>();
+        Child(root, "EventSystem").AddComponent<EventSystem>();
+        new GameObject("Obstacle");
+        new GameObject("PreventFall").AddComponent<BoxCollider2D>();
+        return root.AddComponent<CBallEntry>();
+    }
+
+    static GameObject Child(GameObject parent, string name) {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    // Steps frames until the condition holds or the simulated time runs out.
+    public static bool RunUntil(Func<bool> done, float seconds) {
+        for (int i = 0; i < seconds * 60; i++) {
+            if (done()) return true;
+            Player.Step();
+        }
+        return done();
+    }
+
+    public static bool MainMenuShown() {
+        MainPanel main = WEntry.instance == null ? null : WEntry.instance.GetLogic<MainPanel>();
+        return main != null && main.isOpened;
+    }
+
+    // A plain stand-in of the renderer: the open panels under the canvas with their active texts and buttons.
+    public static string Screen() {
+        StringBuilder sb = new StringBuilder();
+        Transform canvas = WEntry.instance.transform.Find("Canvas");
+        foreach (Transform panel in canvas) {
+            if (!panel.gameObject.activeSelf) continue;
+            sb.Append('[').Append(panel.name).Append("]\n");
+            Describe(panel, sb);
+        }
+        return sb.ToString();
+    }
+
+    static void Describe(Transform t, StringBuilder sb) {
+        foreach (Transform child in t) {
+            if (!child.gameObject.activeSelf) continue;
+            Text text = child.GetComponent<Text>();
+            if (text != null) sb.Append("  ").Append(child.name).Append(": ").Append(text.text).Append('\n');
+            else if (child.GetComponent<Button>() != null) sb.Append("  ").Append(child.name).Append(" (button)\n");
+            Describe(child, sb);
+        }
+    }
+
+    // One command of the host's input: returns false on quit.
+    public static bool Command(string line, Action<string> print) {
+        string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0) return true;
+        switch (a[0]) {
+        case "click": if (!Player.Click(Need(a[1]))) print("nothing handled the click on " + a[1]); break;
+        case "down": Player.PointerDown(Need(a[1])); break;
+        case "up": Player.PointerUp(Need(a[1])); break;
+        case "move": Player.MovePointer(new Vector2(Num(a[1]), Num(a[2]))); break;
+        case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
+        case "wait": Player.Run(Num(a[1])); break;
+        case "trigger": Player.Trigger(Need(a[1]), Need(a[2]), a.Length < 4 || a[3] != "exit"); break;
+        case "collide": Player.Collide(Need(a[1]), Need(a[2]), new Vector2(Num(a[3]), Num(a[4])), a.Length > 5 && a[5] == "stay"); break;
+        case "gui": Player.GuiButton(line.Trim().Substring(4)); break;
+        case "focus": Player.Focus(a[1] == "on"); break;
+        case "pause": Player.Pause(a[1] == "on"); break;
+        case "show": print(Screen()); break;
+        case "quit": return false;
+        default: print("unknown command: " + a[0]); break;
+        }
+        Player.Step();
+        return true;
+    }
+
+    static GameObject Need(string name) {
+        GameObject go = GameObject.Find(name);
+        if (go == null) throw new ArgumentException("no active object named " + name);
+        return go;
+    }
+
+    static float Num(string s) {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+}

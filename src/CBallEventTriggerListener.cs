@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// 按下/抬起事件监听
+/// </summary>
+public class CBallEventTriggerListener : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+
+    public delegate void VoidDelegate(GameObject go);
+
+    public VoidDelegate onDown;
+    public VoidDelegate onUp;
+
+    public static CBallEventTriggerListener Get(GameObject go) {
+        CBallEventTriggerListener listener = go.GetComponent<CBallEventTriggerListener>();
+        if (listener == null) {
+            listener = go.AddComponent<CBallEventTriggerListener>();
+        }
+        return listener;
+    }
+
+    public void OnPointerDown(PointerEventData eventData) {
+        if (onDown != null) {
+            onDown(gameObject);
+        }
+    }
+
+    public void OnPointerUp(PointerEventData eventData) {
+        if (onUp != null) {
+            onUp(gameObject);
+        }
+    }
+}

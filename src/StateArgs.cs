@@ -1,0 +1,5 @@
+/// <summary>
+/// 状态切换时传递的参数
+/// </summary>
+public class StateArgs {
+}
