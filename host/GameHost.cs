@@ -91,10 +91,26 @@ public static class GameHost {
         return true;
     }
 
+    // NAME is the first active object so named; NAME#N the N-th (from 0) of the same name among the panels.
     static GameObject Need(string name) {
-        GameObject go = GameObject.Find(name);
+        string[] parts = name.Split('#');
+        GameObject go = parts.Length == 1 ? GameObject.Find(name) : null;
+        if (parts.Length == 2) {
+            List<Transform> found = new List<Transform>();
+            Named(WEntry.instance.transform.Find("Canvas"), parts[0], found);
+            int n = int.Parse(parts[1]);
+            if (n < found.Count) go = found[n].gameObject;
+        }
         if (go == null) throw new ArgumentException("no active object named " + name);
         return go;
+    }
+
+    static void Named(Transform t, string name, List<Transform> found) {
+        foreach (Transform child in t) {
+            if (!child.gameObject.activeInHierarchy) continue;
+            if (child.name == name) found.Add(child);
+            Named(child, name, found);
+        }
     }
 
     static float Num(string s) {

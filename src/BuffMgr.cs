@@ -151,9 +151,11 @@ public class BuffMgr {
     }
 
     public void DelayForShowNextBuff(float delayTime) {
-        // The callback despawns whatever _curBuffBase holds when it fires, not the buff that
-        // scheduled it.
+        // The callback despawns the buff current when it was scheduled, and does nothing if that
+        // buff is already gone (a BiggerSize hit removes it at once).
+        BuffBase buff = _curBuffBase;
         DOVirtual.DelayedCall(delayTime, delegate {
+            if (buff != _curBuffBase) return;
             Debug.Log("despawn buff now");
             DespawnBuff(_curBuffBase);
             _curBuffBase = null;

@@ -1,6 +1,7 @@
 /// <summary>
 /// 场景管理器: one scene at a time. Entering a scene destroys the previous one (a later
-/// GetLogic makes a fresh instance) and from then on only the entered scene is ticked.
+/// GetLogic makes a fresh instance) and from then on only the entered scene is ticked; OnGUI
+/// reaches every registered scene, entered or not (GamingScene only draws test buttons).
 /// </summary>
 public class WSceneManager : WLogicManager {
 
@@ -39,8 +40,8 @@ public class WSceneManager : WLogicManager {
     }
 
     public override void DoOnGUI() {
-        if (_currentScene != null) {
-            _currentScene.DoOnGUI();
+        for (int i = 0; i < _logicDictKeyList.Count; i++) {
+            GetLogic(_logicDictKeyList[i]).DoOnGUI();
         }
     }
 }

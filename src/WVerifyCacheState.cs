@@ -446,7 +446,7 @@ public sealed class WVerifyCacheState : WGameState
                         this._currentCheckInLoadingProgress += this._inChachingWWWList[i].progress;
                     }
                 }
-                if (this._inChachingWWWList.Count == 0)
+                if (this._inChachingWWWList.Count == 0 && this._allWaitingCacheBundleDict.Count == 0)
                 {
                     // This condition is equal to "new pack content was cached, or no usable
                     // version was ever stored". A first launch always records a usable version
@@ -739,7 +739,7 @@ public sealed class WVerifyCacheState : WGameState
                         this._currentCheckInLoadingProgress += this._inChachingWWWList[i].progress;
                     }
                 }
-                if (this._inChachingWWWList.Count == 0)
+                if (this._inChachingWWWList.Count == 0 && this._allWaitingCacheBundleDict.Count == 0)
                 {
                     // The usable manifest version is saved only when every remote manifest and
                     // bundle was fetched without error.

@@ -18,6 +18,8 @@ public class ProtocolTests {
         byte[] bytes;
         RoundTrip(new Protocol.EmptyMsg { holder = 0 }, out bytes);
         Assert.Equal(new byte[] { 0x08, 0x00 }, bytes);
+        RoundTrip(new Pprotocol.SampleMsg(), out bytes);
+        Assert.Equal(new byte[] { 0x08, 0x00 }, bytes);
         Assert.Equal(1001, RoundTrip(new Pprotocol.SampleMsg { msg_id = 1001 }, out bytes).msg_id);
     }
 
@@ -30,14 +32,19 @@ public class ProtocolTests {
         byte[] again;
         RoundTrip(msg, out again);
         Assert.Equal(wire, again);
+        RoundTrip(Serializer.Deserialize<Protocol.EmptyMsg>(new MemoryStream(wire)), out again);
+        Assert.Equal(wire, again);
     }
 
     [Fact]
     public void EnumsKeepTheirWireValues() {
-        Assert.Equal(1005, (int)Protocol.MsgID.ERIC_TEST);
-        Assert.Equal(2, (int)Pprotocol.SampleEnum.Second);
+        Assert.Equal(new[] { 1000, 1001, 1002, 1003, 1004, 1005 }, (int[])System.Enum.GetValues(typeof(Protocol.MsgID)));
+        Assert.Equal(new[] { 1, 2 }, (int[])System.Enum.GetValues(typeof(Pprotocol.SampleEnum)));
         byte[] bytes;
-        RoundTrip(Protocol.MsgID.CLIENT_DISCONNECT, out bytes);
-        Assert.Equal(Protocol.MsgID.CLIENT_DISCONNECT, Serializer.Deserialize<Protocol.MsgID>(new MemoryStream(bytes)));
+        // on the wire as their declared values: 1003 and 2 as varints in field 1
+        Assert.Equal(Protocol.MsgID.CLIENT_DISCONNECT, RoundTrip(Protocol.MsgID.CLIENT_DISCONNECT, out bytes));
+        Assert.Equal(new byte[] { 0x08, 0xEB, 0x07 }, bytes);
+        Assert.Equal(Pprotocol.SampleEnum.Second, RoundTrip(Pprotocol.SampleEnum.Second, out bytes));
+        Assert.Equal(new byte[] { 0x08, 0x02 }, bytes);
     }
 }

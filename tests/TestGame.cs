@@ -16,6 +16,7 @@ public sealed class TestGame : IDisposable {
     public TestGame() {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Data);
         Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", null);
+        Player.Reset();
     }
 
     static string NewFolder() {
@@ -50,6 +51,8 @@ public sealed class TestGame : IDisposable {
     }
 
     public void Dispose() {
+        MagicSdkAgent.HasVideo = MagicSdkAgent.CheckCtrl = null;
+        MagicSdkAgent.OnlineParams = null;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", null);
     }

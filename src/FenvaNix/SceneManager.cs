@@ -7,12 +7,13 @@ namespace FenvaNix
 		}
 
 		/// <summary>
-		/// Registers the scene type that this manager can enter.
+		/// Registers the scene types this manager holds.
 		/// </summary>
 		public override void Initialize()
 		{
 			base.Initialize();
 			this.AddLogic<StandardGameScene>();
+			this.AddLogic<GamingScene>();
 		}
 	}
 }

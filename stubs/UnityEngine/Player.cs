@@ -127,6 +127,7 @@ namespace UnityEngine {
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Object> doomed = new List<Object>();
+        internal static GameObject pointed;  // what the host last pressed, released or clicked (EventSystem.IsPointerOverGameObject)
         static float fixedTime;
 
         internal static void Sync(GameObject g) {
@@ -151,6 +152,7 @@ namespace UnityEngine {
             Input.held = false;
             GUILayout.pending.Clear();
             EventSystem.current = null;
+            pointed = null;
             Random.InitState(0);
             PlayerPrefs.prefs = null;
         }
@@ -215,20 +217,23 @@ namespace UnityEngine {
                 if (c is MonoBehaviour b && !b.destroyed) b.Send(message, arg, argType);
         }
 
-        /// <summary>As the physics engine: OnTriggerEnter2D/OnTriggerExit2D(Collider2D other) both ways.</summary>
+        /// <summary>As the physics engine: OnTriggerEnter2D/OnTriggerExit2D(Collider2D other) both ways, to each collider's object.</summary>
         public static void Trigger(GameObject a, GameObject b, bool enter) {
             if (!a.activeInHierarchy || !b.activeInHierarchy) return;
             string m = enter ? "OnTriggerEnter2D" : "OnTriggerExit2D";
-            Deliver(a, m, ColliderOf(b), typeof(Collider2D));
-            Deliver(b, m, ColliderOf(a), typeof(Collider2D));
+            Collider2D ca = ColliderOf(a), cb = ColliderOf(b);
+            Deliver(ca ? ca.gameObject : a, m, cb, typeof(Collider2D));
+            Deliver(cb ? cb.gameObject : b, m, ca, typeof(Collider2D));
         }
 
         /// <summary>As the physics engine: OnCollisionEnter2D/OnCollisionStay2D(Collision2D) both ways, one contact.</summary>
         public static void Collide(GameObject a, GameObject b, Vector2 contact, bool stay) {
             if (!a.activeInHierarchy || !b.activeInHierarchy) return;
             string m = stay ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-            Deliver(a, m, new Collision2D(b, ColliderOf(b), contact), typeof(Collision2D));
-            Deliver(b, m, new Collision2D(a, ColliderOf(a), contact), typeof(Collision2D));
+            Collider2D ca = ColliderOf(a), cb = ColliderOf(b);
+            GameObject ga = ca ? ca.gameObject : a, gb = cb ? cb.gameObject : b;
+            Deliver(ga, m, new Collision2D(gb, cb, contact), typeof(Collision2D));
+            Deliver(gb, m, new Collision2D(ga, ca, contact), typeof(Collision2D));
         }
 
         public static void Focus(bool hasFocus) { Broadcast("OnApplicationFocus", hasFocus); }
@@ -260,6 +265,7 @@ namespace UnityEngine {
 
         // Like ExecuteEvents.ExecuteHierarchy: the nearest object (target or a parent) with an enabled handler gets it.
         static bool Fire<T>(GameObject target, Action<T, PointerEventData> f) where T : class {
+            pointed = target;
             if (target == null || !target.activeInHierarchy) return false;
             var e = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
             for (Transform t = target.transform; t != null; t = t.parentT) {

@@ -31,7 +31,12 @@ namespace UnityEngine.EventSystems {
     public class EventSystem : MonoBehaviour {
         public static EventSystem current { get; set; }
 
-        public bool IsPointerOverGameObject() { return false; }
+        /// <summary>True while the object the host last pointed at is active under a Canvas (a UI object).</summary>
+        public bool IsPointerOverGameObject() {
+            for (Transform t = Player.pointed != null && Player.pointed.activeInHierarchy ? Player.pointed.transform : null; t != null; t = t.parentT)
+                if (t.go.Get(typeof(Canvas)) != null) return true;
+            return false;
+        }
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
     }
