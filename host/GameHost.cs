@@ -2,7 +2,6 @@
 // frames. It makes the boot scene's bare named objects, adds the game's entry and steps frames;
 // input, triggers and collisions (the physics engine's part) are delivered by name.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -91,26 +90,13 @@ public static class GameHost {
         return true;
     }
 
-    // NAME is the first active object so named; NAME#N the N-th (from 0) of the same name among the panels.
+    // NAME is the first active object so named; NAME#N the N-th (from 0) of those that share the name.
     static GameObject Need(string name) {
         string[] parts = name.Split('#');
-        GameObject go = parts.Length == 1 ? GameObject.Find(name) : null;
-        if (parts.Length == 2) {
-            List<Transform> found = new List<Transform>();
-            Named(WEntry.instance.transform.Find("Canvas"), parts[0], found);
-            int n = int.Parse(parts[1]);
-            if (n < found.Count) go = found[n].gameObject;
-        }
-        if (go == null) throw new ArgumentException("no active object named " + name);
-        return go;
-    }
-
-    static void Named(Transform t, string name, List<Transform> found) {
-        foreach (Transform child in t) {
-            if (!child.gameObject.activeInHierarchy) continue;
-            if (child.name == name) found.Add(child);
-            Named(child, name, found);
-        }
+        GameObject[] all = Player.FindAll(parts[0]);
+        int n = parts.Length > 1 ? int.Parse(parts[1]) : 0;
+        if (n >= all.Length) throw new ArgumentException("no active object named " + name);
+        return all[n];
     }
 
     static float Num(string s) {

@@ -217,7 +217,7 @@ public class GameOverPanel : CBallPanel
         });
     }
 
-    protected override void Opened()
+    public override void Open(bool direct = false, params object[] args)
     {
         // Before initialisation the fields are still null, so the refresh is left to DoStart.
         if (_init)
@@ -227,7 +227,7 @@ public class GameOverPanel : CBallPanel
             _yanhua2.gameObject.SetActive(false);
             _yanhua3.gameObject.SetActive(false);
         }
-        base.Opened();
+        base.Open(direct, args);
     }
 
     public override void UpdateLanguage(SystemLanguage currentLanguage)

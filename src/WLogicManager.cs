@@ -40,30 +40,28 @@ public class WLogicManager {
     }
 
     public virtual void DoUpdate() {
-        for (int i = 0; i < _logicDictKeyList.Count; i++) {
-            WLogic logic = _logicDict[_logicDictKeyList[i]];
-            if (logic != null) logic.DoUpdate();
-        }
+        Each(logic => logic.DoUpdate());
     }
 
     public virtual void DoFixedUpdate() {
-        for (int i = 0; i < _logicDictKeyList.Count; i++) {
-            WLogic logic = _logicDict[_logicDictKeyList[i]];
-            if (logic != null) logic.DoFixedUpdate();
-        }
+        Each(logic => logic.DoFixedUpdate());
     }
 
     public virtual void DoLateUpdate() {
-        for (int i = 0; i < _logicDictKeyList.Count; i++) {
-            WLogic logic = _logicDict[_logicDictKeyList[i]];
-            if (logic != null) logic.DoLateUpdate();
-        }
+        Each(logic => logic.DoLateUpdate());
     }
 
     public virtual void DoOnGUI() {
+        Each(logic => logic.DoOnGUI());
+    }
+
+    //已经创建的逻辑, 按添加顺序
+    private void Each(Action<WLogic> action) {
         for (int i = 0; i < _logicDictKeyList.Count; i++) {
             WLogic logic = _logicDict[_logicDictKeyList[i]];
-            if (logic != null) logic.DoOnGUI();
+            if (logic != null) {
+                action(logic);
+            }
         }
     }
 }

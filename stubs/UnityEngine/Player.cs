@@ -288,5 +288,10 @@ namespace UnityEngine {
 
         /// <summary>GUILayout.Button(label) returns true once during the next OnGUI pass.</summary>
         public static void GuiButton(string label) { GUILayout.pending.Add(label); }
+
+        /// <summary>The active scene objects with this name, depth first (for names that several objects share).</summary>
+        public static GameObject[] FindAll(string name) {
+            return roots.ToArray().SelectMany(r => r.Walk()).Where(t => t.name == name && t.go.activeInHierarchy).Select(t => t.go).ToArray();
+        }
     }
 }
