@@ -10,31 +10,32 @@ using Xunit;
 // it, its pack) in folders of its own.
 public sealed class TestGame : IDisposable {
 
-    public readonly string Data = NewFolder();
+    readonly string _root = Path.Combine(Path.GetTempPath(), "cball-test-" + Guid.NewGuid().ToString("N"));
+    public readonly string Data;
     public string Pack = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
     public TestGame() {
+        Data = Path.Combine(_root, "data");
+        Directory.CreateDirectory(Data);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Data);
         Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", null);
         Player.Reset();
     }
 
-    static string NewFolder() {
-        string path = Path.Combine(Path.GetTempPath(), "cball-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(path);
-        return path;
-    }
-
     // A copy of the pack that the test may change.
     public string CopyPack() {
-        string copy = NewFolder();
-        foreach (string file in Directory.GetFiles(Pack, "*", SearchOption.AllDirectories)) {
-            string to = Path.Combine(copy, Path.GetRelativePath(Pack, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to);
-        }
+        string copy = Path.Combine(_root, "pack" + Directory.GetDirectories(_root).Length);
+        CopyFolder(Pack, copy);
         Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", copy);
         return Pack = copy;
+    }
+
+    public static void CopyFolder(string from, string to) {
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
+            string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
     }
 
     public void Boot() {
@@ -51,9 +52,11 @@ public sealed class TestGame : IDisposable {
     }
 
     public void Dispose() {
+        Player.Reset();
         MagicSdkAgent.HasVideo = MagicSdkAgent.CheckCtrl = null;
         MagicSdkAgent.OnlineParams = null;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", null);
+        Directory.Delete(_root, true);
     }
 }

@@ -39,11 +39,7 @@ public class UpdateLanguageAudioTests {
     static string MakeCdn(TestGame game, params string[] config) {
         game.CopyPack();
         string cdn = Path.Combine(game.Data, "cdn");
-        foreach (string file in Directory.GetFiles(game.Pack, "*", SearchOption.AllDirectories)) {
-            string copy = Path.Combine(cdn, Path.GetRelativePath(game.Pack, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        TestGame.CopyFolder(game.Pack, cdn);
         Edit(cdn, TextSheet, "\"PLAY\"", "\"GO\"");
         Configure(game, config.Append("CDN=" + cdn).ToArray());
         return cdn;
