@@ -60,10 +60,43 @@ public static class GameHost {
         foreach (Transform child in t) {
             if (!child.gameObject.activeSelf) continue;
             Text text = child.GetComponent<Text>();
+            Button button = child.GetComponent<Button>();
+            Image image = child.GetComponent<Image>();
             if (text != null) sb.Append("  ").Append(child.name).Append(": ").Append(text.text).Append('\n');
-            else if (child.GetComponent<Button>() != null) sb.Append("  ").Append(child.name).Append(" (button)\n");
+            else if (button != null) sb.Append("  ").Append(child.name).Append(button.interactable ? " (button" : " (button, off").Append(Sprite(image)).Append(")\n");
+            else if (image != null) sb.Append("  ").Append(child.name).Append(" (image").Append(Sprite(image)).Append(")\n");
             Describe(child, sb);
         }
+    }
+
+    static string Sprite(Image image) {
+        return image != null && image.sprite != null ? " " + image.sprite.name : "";
+    }
+
+    // The world outside the UI: each active object with its position, and its sprite, colour, velocity and layer where it has them.
+    public static string World(GameObject only) {
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject root in only != null ? new[] { only } : Player.Roots()) {
+            if (root != WEntry.instance.gameObject && root.name != "[DOTween]") Place(root.transform, "", sb);
+        }
+        return sb.ToString();
+    }
+
+    static void Place(Transform t, string indent, StringBuilder sb) {
+        sb.Append(indent).Append(t.name).Append(' ').Append(Numbers(t.position.x, t.position.y));
+        SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
+        if (sprite != null) sb.Append(" sprite ").Append(sprite.sprite != null ? sprite.sprite.name : "none").Append(" colour ").Append(Numbers(sprite.color.r, sprite.color.g, sprite.color.b));
+        Rigidbody2D body = t.GetComponent<Rigidbody2D>();
+        if (body != null) sb.Append(" velocity ").Append(Numbers(body.velocity.x, body.velocity.y));
+        if (t.gameObject.layer != 0) sb.Append(" layer ").Append(t.gameObject.layer);
+        sb.Append('\n');
+        foreach (Transform child in t) {
+            if (child.gameObject.activeSelf) Place(child, indent + "  ", sb);
+        }
+    }
+
+    static string Numbers(params float[] values) {
+        return "(" + string.Join(", ", Array.ConvertAll(values, v => v.ToString("0.##", CultureInfo.InvariantCulture))) + ")";
     }
 
     // One command of the host's input: returns false on quit.
@@ -83,6 +116,7 @@ public static class GameHost {
         case "focus": Player.Focus(a[1] == "on"); break;
         case "pause": Player.Pause(a[1] == "on"); break;
         case "show": print(Screen()); break;
+        case "world": print(World(a.Length > 1 ? Need(a[1]) : null)); break;
         case "quit": return false;
         default: print("unknown command: " + a[0]); break;
         }

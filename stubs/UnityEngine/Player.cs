@@ -217,23 +217,24 @@ namespace UnityEngine {
                 if (c is MonoBehaviour b && !b.destroyed) b.Send(message, arg, argType);
         }
 
-        /// <summary>As the physics engine: OnTriggerEnter2D/OnTriggerExit2D(Collider2D other) both ways, to each collider's object.</summary>
+        /// <summary>As the physics engine: OnTriggerEnter2D/OnTriggerExit2D(Collider2D other) both ways, to each collider's object; nothing without a collider on each side.</summary>
         public static void Trigger(GameObject a, GameObject b, bool enter) {
             if (!a.activeInHierarchy || !b.activeInHierarchy) return;
             string m = enter ? "OnTriggerEnter2D" : "OnTriggerExit2D";
             Collider2D ca = ColliderOf(a), cb = ColliderOf(b);
-            Deliver(ca ? ca.gameObject : a, m, cb, typeof(Collider2D));
-            Deliver(cb ? cb.gameObject : b, m, ca, typeof(Collider2D));
+            if (!ca || !cb) return;
+            Deliver(ca.gameObject, m, cb, typeof(Collider2D));
+            Deliver(cb.gameObject, m, ca, typeof(Collider2D));
         }
 
-        /// <summary>As the physics engine: OnCollisionEnter2D/OnCollisionStay2D(Collision2D) both ways, one contact.</summary>
+        /// <summary>As the physics engine: OnCollisionEnter2D/OnCollisionStay2D(Collision2D) both ways, one contact; nothing without a collider on each side.</summary>
         public static void Collide(GameObject a, GameObject b, Vector2 contact, bool stay) {
             if (!a.activeInHierarchy || !b.activeInHierarchy) return;
             string m = stay ? "OnCollisionStay2D" : "OnCollisionEnter2D";
             Collider2D ca = ColliderOf(a), cb = ColliderOf(b);
-            GameObject ga = ca ? ca.gameObject : a, gb = cb ? cb.gameObject : b;
-            Deliver(ga, m, new Collision2D(gb, cb, contact), typeof(Collision2D));
-            Deliver(gb, m, new Collision2D(ga, ca, contact), typeof(Collision2D));
+            if (!ca || !cb) return;
+            Deliver(ca.gameObject, m, new Collision2D(cb.gameObject, cb, contact), typeof(Collision2D));
+            Deliver(cb.gameObject, m, new Collision2D(ca.gameObject, ca, contact), typeof(Collision2D));
         }
 
         public static void Focus(bool hasFocus) { Broadcast("OnApplicationFocus", hasFocus); }
@@ -288,6 +289,11 @@ namespace UnityEngine {
 
         /// <summary>GUILayout.Button(label) returns true once during the next OnGUI pass.</summary>
         public static void GuiButton(string label) { GUILayout.pending.Add(label); }
+
+        /// <summary>The active root objects of the scene, in order.</summary>
+        public static GameObject[] Roots() {
+            return roots.Where(t => t.go.activeInHierarchy).Select(t => t.go).ToArray();
+        }
 
         /// <summary>The active scene objects with this name, depth first (for names that several objects share).</summary>
         public static GameObject[] FindAll(string name) {
