@@ -258,12 +258,10 @@ public class PartsTests {
     [Fact]
     public void TestScriptsPrintsItsTwoLines() {
         Player.Reset();
-        TextWriter out0 = Console.Out;
-        StringWriter sw = new StringWriter();
-        Console.SetOut(sw);
-        new GameObject("TestScripts").AddComponent<TestScripts>();
-        Player.Step();
-        Console.SetOut(out0);
-        Assert.Equal("gg7\nhh61\n", sw.ToString().Replace("\r", ""));
+        string printed = TestGame.Output(() => {
+            new GameObject("TestScripts").AddComponent<TestScripts>();
+            Player.Step();
+        });
+        Assert.Equal("gg7\nhh61\n", printed.Replace("\r", ""));
     }
 }

@@ -7,33 +7,24 @@ using FenvaNix;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // The end of a round through the host: deaths (a ball entering Dead), the dead panel's revive,
 // game over, pause and the in-round ad.
 public class RoundEndTests {
 
-    static readonly string[] Ups = { "AddScore", "AddGold", "BiggerSize", "ExtraBall" };
-
-    static void Cmd(string line) { GameHost.Command(line, s => Assert.Fail(s)); }
-    static GameObject Go(string name) { return GameObject.Find(name); }
     static bool Shown(string node) { return Go(node) != null; }
     static string Text(string node) { return TestGame.Text(node).text; }
     static float BoardWidth() { return Go("BoardBase").GetComponentInChildren<SpriteRenderer>().size.x; }
-    static bool PowerUpIn(float seconds) { return GameHost.RunUntil(() => Ups.Any(Shown), seconds); }
+    static bool PowerUpIn(float seconds) { return GameHost.RunUntil(() => PowerUps.Any(Shown), seconds); }
     static WAudioManager Audio() { return WEntry.instance.GetManager<WAudioManager>(); }
     static bool Music() { return WEntry.instance.GetComponentsInChildren<AudioSource>().Any(a => a.isPlaying && a.clip.name == "bgm"); }
     // Live balls by name (after a revive or an ad, names repeat).
     static int Live() { return Enumerable.Range(0, 50).Count(i => Shown("ball" + i)); }
 
     static TestGame Play(string online = null) {
-        MyDefine.IsFirstDrag = true; // a static the previous test's round left false
-        TestGame game = new TestGame();
         MagicSdkAgent.OnlineParams = online;
-        game.Boot();
-        Cmd("click Button_Play");
-        Player.Run(1.5f);
-        Cmd("down TouchBG");
-        return game;
+        return TestGame.Play();
     }
 
     // Kills the first live ball (InitBalls names each batch ball0, ball1, ...) and renames it.
@@ -46,34 +37,26 @@ public class RoundEndTests {
         }).ToList();
     }
 
-    static string Sdk(Action action) {
-        TextWriter old = Console.Out;
-        StringWriter w = new StringWriter();
-        Console.SetOut(w);
-        try { action(); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
-
     static bool Sounds(int id) {
         return ((List<WAudio>)typeof(WAudioManager).GetField("_audios", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Audio())).Any(a => a.config?.key == id);
     }
 
     // The music and effect switches of the pause or game-over panel flip, save and set the volumes.
     static void Switches(string music, string effect) {
-        Cmd("click " + music);
-        Cmd("click " + effect);
+        Command("click " + music);
+        Command("click " + effect);
         Assert.True(PlayerPrefs.GetInt("MusicBGMOnOff") == 0 && PlayerPrefs.GetInt("MusicEffectOnOff") == 0);
         Assert.Equal("btn_music_off btn_sound_off", Go(music).GetComponent<Image>().sprite.name + " " + Go(effect).GetComponent<Image>().sprite.name);
         Assert.True(Audio().music_volume == 0 && Audio().effect_volume == 0);
-        Cmd("click " + music);
-        Cmd("click " + effect);
+        Command("click " + music);
+        Command("click " + effect);
         Assert.True(Audio().music_volume == 1 && Audio().effect_volume == 1);
     }
 
     [Fact]
     public void DeadBallsLeaveTheRoundTheBoardShortensRowByRowAndTheLastOneEndsIt() {
         using (TestGame game = Play()) {
-            Cmd("click Button_watchads"); // 60 balls
+            Command("click Button_watchads"); // 60 balls
             List<GameObject> dead = Kill(29);
             Assert.False(dead[0].GetComponentInChildren<TrailRenderer>().enabled);
             Assert.Equal(1.2f, BoardWidth(), 3);
@@ -92,7 +75,7 @@ public class RoundEndTests {
             dead.AddRange(Kill(1));
             Player.Step();
             Assert.True(Shown("dead_panel"));
-            Cmd("click Button_WatchAds"); // 30 more
+            Command("click Button_WatchAds"); // 30 more
             Player.Run(0.5f);
             dead.AddRange(Kill(20));
             Player.Step();
@@ -113,7 +96,7 @@ public class RoundEndTests {
             Player.Run(2.5f);
             Assert.Equal("8", Text("CountDownText"));
             Assert.Equal(0.75f, Go("CountDownContent").GetComponent<Image>().fillAmount, 2);
-            Assert.Contains("SDK: showVideo()", Sdk(() => Cmd("click Button_WatchAds")));
+            Assert.Contains("SDK: showVideo()", Output(() => Command("click Button_WatchAds")));
             Player.Run(1.1f);
             Assert.False(Shown("dead_panel"));
             Assert.Equal(30, Live());
@@ -135,7 +118,7 @@ public class RoundEndTests {
             Kill(50);
             Player.Run(9.5f);
             Assert.Equal("1", Text("CountDownText"));
-            string sdk = Sdk(() => GameHost.RunUntil(() => Shown("gameover_panel"), 1));
+            string sdk = Output(() => GameHost.RunUntil(() => Shown("gameover_panel"), 1));
             float over = Time.time;
             Assert.Equal("0", Text("CountDownText"));
             Player.Run(0.1f); // a first opening's queued OnGameOver replays 0.1 s after DoStart
@@ -166,16 +149,16 @@ public class RoundEndTests {
             Player.Step();
             Assert.True(Shown("gameover_panel") && !Shown("dead_panel"));
             Player.Run(1.1f);
-            Cmd("click Button_Replay");
+            Command("click Button_Replay");
             Player.Run(0.45f);
             Assert.False(Shown("BoardBase"));
             Player.Run(0.1f);
             Assert.Equal(50, Live());
-            Assert.Contains("SDK: startLevel(level_0)", Sdk(() => Cmd("down TouchBG")));
+            Assert.Contains("SDK: startLevel(level_0)", Output(() => Command("down TouchBG")));
             Player.Trigger(Go("ball0"), Go("CalculateScore"), true);
             Player.Step();
             Assert.Equal("1", Text("Text_score")); // from 0 again
-            string sdk = Sdk(() => { Kill(50); Player.Run(1.1f); });
+            string sdk = Output(() => { Kill(50); Player.Run(1.1f); });
             Assert.DoesNotContain("showInterstitial", sdk);
             Assert.True(Shown("rate_panel"));
             Assert.Equal("1 BEST 1", Text("Text_CurRecord") + " " + Text("Text_BestRecord")); // a tie is no record
@@ -184,7 +167,7 @@ public class RoundEndTests {
             Player.Run(1);
             Assert.False(Shown("yanhua1") || Shown("yanhua2") || Shown("yanhua3"));
             Switches("Button_Sound", "Button_Effect");
-            Cmd("click Button_Home");
+            Command("click Button_Home");
             Player.Run(1.1f);
             Assert.True(Shown("main_panel") && !Shown("gaming_panel") && !Shown("gameover_panel") && !Shown("rate_panel"));
             Assert.True(Music());
@@ -196,36 +179,36 @@ public class RoundEndTests {
         using (TestGame game = Play("in_app_ad_opts={interstitial_start=0}{ad_interstitial=2}")) {
             PlayerPrefs.SetInt("HasRated", 1);
             bool even = (MyDefine.PauseCount + 1) % 2 == 0;
-            Assert.Equal(even, Sdk(() => Cmd("click Button_pause")).Contains("SDK: showInterstitial(main)"));
+            Assert.Equal(even, Output(() => Command("click Button_pause")).Contains("SDK: showInterstitial(main)"));
             Assert.True(Time.timeScale == 0 && Shown("pause_panel"));
             Assert.False(PowerUpIn(11));
             Switches("button_sound", "button_effect");
-            Cmd("click Button_continue");
+            Command("click Button_continue");
             Assert.Equal(1, Time.timeScale);
             Player.Run(1.1f);
             Assert.False(Shown("pause_panel"));
             Assert.True(PowerUpIn(11));
-            Assert.Equal(!even, Sdk(() => Cmd("click Button_pause")).Contains("SDK: showInterstitial(main)"));
+            Assert.Equal(!even, Output(() => Command("click Button_pause")).Contains("SDK: showInterstitial(main)"));
         }
     }
 
     [Fact]
     public void FocusAndThePKeyPauseUntilRestartThenHomeReturns() {
         using (TestGame game = Play()) {
-            Cmd("focus off");
+            Command("focus off");
             Assert.True(Time.timeScale == 0 && Shown("pause_panel"));
-            Cmd("focus on");
+            Command("focus on");
             Assert.Equal(1, Time.timeScale);
             Player.Run(1.1f);
-            Cmd("key P");
+            Command("key P");
             float[] scales = new[] { 0, 0.65f, 0.1f, 0.7f }.Select(t => { Player.Run(t); return Time.timeScale; }).ToArray();
             Assert.Equal(new float[] { 0, 0, 1, 0 }, scales);
-            Cmd("click Button_Restart");
+            Command("click Button_Restart");
             Assert.False(Shown("BoardBase"));
             Player.Run(2);
             Assert.True(Time.timeScale == 1 && Live() == 50);
-            Cmd("click Button_pause");
-            Cmd("click Button_Home");
+            Command("click Button_pause");
+            Command("click Button_Home");
             Player.Run(1.1f);
             Assert.True(Time.timeScale == 1 && Shown("main_panel") && !Shown("gaming_panel") && !Shown("pause_panel") && !Shown("BoardBase"));
             Assert.True(Music());
@@ -238,20 +221,20 @@ public class RoundEndTests {
         using (TestGame game = Play()) {
             Assert.False(Shown("Button_watchads"));
             MagicSdkAgent.HasVideo = true;
-            Cmd("click Button_pause");
-            Cmd("click Button_Restart");
+            Command("click Button_pause");
+            Command("click Button_Restart");
             Player.Run(0.55f);
-            Cmd("down TouchBG");
+            Command("down TouchBG");
             GameObject ads = Go("Button_watchads");
             Player.Run(2.95f);
             Assert.Equal(-346, ads.transform.localPosition.x, 1);
             Player.Run(0.1f);
             Assert.False(ads.GetComponent<Button>().interactable);
-            Cmd("click Button_watchads");
+            Command("click Button_watchads");
             Assert.True(ads.activeSelf);
             Player.Run(0.5f);
             Assert.Equal(-576, ads.transform.localPosition.x, 1);
-            Assert.Contains("SDK: showVideo()", Sdk(() => Cmd("click Button_watchads")));
+            Assert.Contains("SDK: showVideo()", Output(() => Command("click Button_watchads")));
             Assert.False(ads.activeSelf);
             StandardGameScene scene = WEntry.instance.GetManager<FenvaNix.SceneManager>().GetLogic<StandardGameScene>();
             Assert.False(scene.OnWatchAddBallAds()); // for 3 s

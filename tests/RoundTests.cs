@@ -6,15 +6,12 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // A round through the host: Play, the first press on TouchBG, then triggers and collisions delivered
 // by object name (balls ballN, buffs by their BuffType, the board BoardBase) as the physics engine would.
 public class RoundTests {
 
-    static readonly string[] Ups = { "AddScore", "AddGold", "BiggerSize", "ExtraBall" };
-
-    static void Cmd(string line) { GameHost.Command(line, s => Assert.Fail(s)); }
-    static GameObject Go(string name) { return GameObject.Find(name); }
     static Rigidbody2D Body(string ball) { return Go(ball).GetComponentInChildren<Rigidbody2D>(); }
     static SpriteRenderer Look(string ball) { return Go(ball).GetComponentInChildren<SpriteRenderer>(); }
     // A ball moves as its loaded model (the root stays at the spawn point); other objects as their root.
@@ -26,33 +23,9 @@ public class RoundTests {
         Assert.True(Math.Abs(expected.x - actual.x) + Math.Abs(expected.y - actual.y) < 0.01, expected + " != " + actual);
     }
 
-    // Boots (with the pack changed first, if asked), presses Play and, if begin, TouchBG.
-    static TestGame Play(bool begin = true, Action<TestGame> pack = null) {
-        FenvaNix.MyDefine.IsFirstDrag = true; // a static the previous test's round left false; a new process starts with true
-        TestGame game = new TestGame();
-        if (pack != null) {
-            game.CopyPack();
-            pack(game);
-        }
-        game.Boot();
-        Cmd("click Button_Play");
-        Player.Run(1.5f);
-        if (begin) Cmd("down TouchBG");
-        return game;
-    }
-
     static void Sheet(TestGame game, string sheet, Func<string, string> change) {
         string path = Path.Combine(game.Pack, "bundle_resources", "assets", "wxlsxassets", sheet + "sheetdata.asset.bundle");
         File.WriteAllText(path, change(File.ReadAllText(path)));
-    }
-
-    // What the ad SDK stand-in printed meanwhile.
-    static string Sdk(Action action) {
-        TextWriter old = Console.Out;
-        StringWriter w = new StringWriter();
-        Console.SetOut(w);
-        try { action(); } finally { Console.SetOut(old); }
-        return w.ToString();
     }
 
     // Waits until the power-up's model (with its trigger) has loaded.
@@ -66,7 +39,7 @@ public class RoundTests {
             MagicSdkAgent.OnlineParams = "in_app_ad_opts={banner_start=-1}{ad_banner=1}";
             PlayerPrefs.SetInt("PlayerGold", 5);
             game.Boot();
-            Assert.Contains("SDK: showBanner(", Sdk(() => { Cmd("click Button_Play"); Player.Run(1.5f); }));
+            Assert.Contains("SDK: showBanner(", Output(() => { Command("click Button_Play"); Player.Run(1.5f); }));
             Assert.Null(Go("main_panel"));
             Assert.True(Go("Obstacle") && Go("PreventFall"));
             Near(new Vector2(0, -2.17f), At("BoardBase"));
@@ -85,15 +58,15 @@ public class RoundTests {
     [Fact]
     public void TheFirstPressOnTouchBGBeginsTheRoundOnce() {
         using (TestGame game = Play(false)) {
-            Assert.Contains("SDK: startLevel(level_0)", Sdk(() => Cmd("down TouchBG")));
+            Assert.Contains("SDK: startLevel(level_0)", Output(() => Command("down TouchBG")));
             Assert.Null(Go("Image_finger"));
             Assert.Null(Go("Text_DragToMov"));
             Assert.Null(Go("PreventFall"));
             Enter("ball0", "WaitForEnterChannel");
             Assert.True(GameHost.RunUntil(() => Body("ball0").simulated, 4), "no group shot");
-            Assert.True(GameHost.RunUntil(() => Ups.Any(u => Go(u) != null), 11), "no power-up");
-            Cmd("up TouchBG");
-            Assert.DoesNotContain("startLevel", Sdk(() => Cmd("down TouchBG")));
+            Assert.True(GameHost.RunUntil(() => PowerUps.Any(u => Go(u) != null), 11), "no power-up");
+            Command("up TouchBG");
+            Assert.DoesNotContain("startLevel", Output(() => Command("down TouchBG")));
         }
     }
 
@@ -140,7 +113,7 @@ public class RoundTests {
             Near(new Vector2(-0.02f, 4.294f), At("ball18"));
             // full: ball19 and ball20 wait; ball21 left before its turn and never comes
             Assert.True(Body("ball19").simulated && Body("ball20").simulated);
-            Cmd("down TouchBG");
+            Command("down TouchBG");
             Assert.True(GameHost.RunUntil(() => !Body("ball20").simulated, 4));
             Player.Run(3);
             Assert.True(Body("ball21").simulated);
@@ -178,7 +151,7 @@ public class RoundTests {
             Enter("ball5", "CalculateScore");
             Player.Step();
             Assert.Equal("6", Score());
-            string sdk = Sdk(() => Enter("ball5", "CalculateScore"));
+            string sdk = Output(() => Enter("ball5", "CalculateScore"));
             Assert.Contains("SDK: finishLevel(level_0)", sdk);
             Assert.Contains("SDK: startLevel(level_1)", sdk);
             // a dead ball is no ball of the round any more
@@ -245,7 +218,7 @@ public class RoundTests {
             float since = Time.time;
             for (int i = 0; i < 2; i++) {
                 string up = null;
-                Assert.True(GameHost.RunUntil(() => (up = Ups.FirstOrDefault(u => Go(u) != null)) != null, 11));
+                Assert.True(GameHost.RunUntil(() => (up = PowerUps.FirstOrDefault(u => Go(u) != null)) != null, 11));
                 Assert.InRange(Time.time - since, 3, 10.05);
                 Assert.InRange(At(up).x, 1.36f, 1.81f);
                 Assert.InRange(At(up).y, -0.43f, 1.1f);
@@ -288,19 +261,19 @@ public class RoundTests {
     [Fact]
     public void TheBoardFollowsThePointerWithinItsLimitsAndBallsBounceOffIt() {
         using (TestGame game = Play(false)) {
-            Func<string, float> drag = move => { Cmd(move); Player.Run(1); return At("BoardBase").x; };
-            Cmd("move 360 100");
-            Cmd("down TouchBG");
+            Func<string, float> drag = move => { Command(move); Player.Run(1); return At("BoardBase").x; };
+            Command("move 360 100");
+            Command("down TouchBG");
             Assert.Equal(0.70, drag("move 430 100"), 2); // 70 of 720 pixels across a view 7.2 wide
             Assert.Equal(2 - 0.6f, drag("move 720 100"), 3); // the board's half width stays within -3.6 .. 2
             Assert.Equal(-3.6f + 0.6f, drag("move 0 100"), 3);
-            Cmd("up TouchBG");
+            Command("up TouchBG");
             Assert.Equal(-3.6f + 0.6f, drag("move 360 100"), 3);
 
             PowerUp("AddScore");
             Enter("ball0", "AddScore");
             Player.Run(1.05f); // the AddScore hit effect is gone
-            Cmd("collide ball0 BoardBase 0.5 -2.1");
+            Command("collide ball0 BoardBase 0.5 -2.1");
             Assert.Equal(new Vector2(2, 0), Body("ball0").velocity);
             Near(new Vector2(0.5f, -1.9f), At("EffectBase"));
             Assert.Equal(new Color(0.3f, 0.8f, 1), Go("EffectBase").GetComponentInChildren<ParticleSystem>().main.startColor);

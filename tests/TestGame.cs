@@ -43,12 +43,46 @@ public sealed class TestGame : IDisposable {
         Assert.True(GameHost.RunUntil(GameHost.MainMenuShown, 60), "the main menu did not open");
     }
 
+    // Boots (with the pack changed first, if asked), presses Play and, if begin, the first press on TouchBG.
+    public static TestGame Play(bool begin = true, Action<TestGame> pack = null) {
+        FenvaNix.MyDefine.IsFirstDrag = true; // a static the previous test's round left false; a new process starts with true
+        TestGame game = new TestGame();
+        if (pack != null) {
+            game.CopyPack();
+            pack(game);
+        }
+        game.Boot();
+        Command("click Button_Play");
+        Player.Run(1.5f);
+        if (begin) Command("down TouchBG");
+        return game;
+    }
+
+    public static readonly string[] PowerUps = { "AddScore", "AddGold", "BiggerSize", "ExtraBall" };
+
+    public static GameObject Go(string name) {
+        return GameObject.Find(name);
+    }
+
+    public static void Command(string line) {
+        GameHost.Command(line, s => Assert.Fail(s));
+    }
+
+    // What the game (the ad SDK stand-in, OpenURL) printed meanwhile.
+    public static string Output(Action action) {
+        TextWriter old = Console.Out;
+        StringWriter w = new StringWriter();
+        Console.SetOut(w);
+        try { action(); } finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+
     public static Text Text(string node) {
         return GameObject.Find(node).GetComponent<Text>();
     }
 
     public static void Click(string node) {
-        GameHost.Command("click " + node, s => Assert.Fail(s));
+        Command("click " + node);
     }
 
     public void Dispose() {
