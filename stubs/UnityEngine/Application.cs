@@ -21,7 +21,7 @@ namespace UnityEngine {
         static T Choice<T>(string name, T fallback) where T : struct { return (T)Enum.Parse(typeof(T), Setting(name, fallback.ToString()), true); }
 
         public static RuntimePlatform platform { get { return Choice("UNITY_PLATFORM", RuntimePlatform.Android); } }
-        public static SystemLanguage systemLanguage { get { return Choice("UNITY_SYSTEM_LANGUAGE", SystemLanguage.English); } }
+        public static SystemLanguage systemLanguage { get { SystemLanguage l; return Enum.TryParse(Setting("UNITY_SYSTEM_LANGUAGE", "English"), true, out l) ? l : SystemLanguage.Unknown; } }
         public static NetworkReachability internetReachability { get { return Choice("UNITY_INTERNET_REACHABILITY", NetworkReachability.ReachableViaLocalAreaNetwork); } }
         public static string version { get { return Setting("UNITY_VERSION", "1.0.0"); } }
         public static string streamingAssetsPath { get { return Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets")); } }
