@@ -217,14 +217,14 @@ public class BallMgr {
 
 	/// <summary>
 	/// The function re-schedules itself every 0.15 s. The count only drops on a successful shot, so
-	/// an empty firing slot is retried. The first force is latched for the whole group and reset to
-	/// 0 when the group is done.
+	/// an empty firing slot is retried; once no ball is alive the group ends. The first force is
+	/// latched for the whole group and reset to 0 when the group is done.
 	/// </summary>
 	public void ShootBallOneByOne(int shootAngle, int toShootCount, float shootVelocity) {
 
         Debug.LogError("to shoot count is" + toShootCount + "angle" + shootAngle + " shoot velocity" + shootVelocity);
 
-        if (toShootCount > 0  ) {
+        if (toShootCount > 0 && _ballList.Count > 0) {
 
             if (Mathf.Approximately(0, _curShootForce)) {
                 _curShootForce = shootVelocity;

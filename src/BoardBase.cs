@@ -206,15 +206,13 @@ public class BoardBase : CBallEntity
     /// </summary>
     public void ShortenBoard(float percent)
     {
+        WEntry.instance.GetManager<WAudioManager>().Play(10012);
         DOVirtual.Float(_curPercent, percent / 100, 1f, delegate(float value)
         {
             if (CurSpriteRenderer == null)
             {
                 return;
             }
-
-            // Plays the sound on every tween update, not once.
-            WEntry.instance.GetManager<WAudioManager>().Play(10012);
 
             SpriteRenderer curSpriteRenderer = CurSpriteRenderer;
             Vector2 value2 = new Vector2(_orignalSpriteSize.x * value, _orignalSpriteSize.y);

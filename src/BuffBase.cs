@@ -17,6 +17,7 @@ public class BuffBase : CBallEntity
     private BuffRowData _buffRowData;
     private GreenCountDownProp _greenCountDownProp;
     private RedCountDownProp _redCountDownProp;
+    private Sequence _colorSequence;
     
     public BuffBase(StandardGameScene curScene,int key, BuffSheetData buffSheetData)
         : base(curScene)
@@ -143,10 +144,10 @@ public class BuffBase : CBallEntity
     }
     
     /// <summary>
-    /// Toggles red, green, then blue in turn, then restarts.
+    /// Toggles red, green, then blue in turn, then restarts until DoDestroy kills it.
     /// </summary>
     private void ColorChange() {
-        DOTween.Sequence().Append(SetColor(1f, 0, 0)).Append(SetColor(0f, 1, 0)).Append(SetColor(0, 0, 1)).
+        _colorSequence = DOTween.Sequence().Append(SetColor(1f, 0, 0)).Append(SetColor(0f, 1, 0)).Append(SetColor(0, 0, 1)).
             OnComplete(ColorChange);
     }
 
@@ -262,6 +263,7 @@ public class BuffBase : CBallEntity
     public override void DoDestroy()
     {
         base.DoDestroy();
+        _colorSequence.Kill();
         if (_trigger2DDivertor)
         {
             _trigger2DDivertor.onTriggerEnter2D -= onTriggerEnter2D;

@@ -165,7 +165,7 @@ public class BuffMgr {
 
     /// <summary>
     /// Draws 0 to 99 and walks the cumulative weights. With weights 40, 30, 20, 10, a roll of 55
-    /// passes 40, stops at 70 and picks the second entry. A roll above the total falls back to
+    /// passes 40, stops at 70 and picks the second entry. A roll from the total up falls back to
     /// AddScore.
     /// </summary>
     private BuffType GetRandomBuffType() {
@@ -176,7 +176,7 @@ public class BuffMgr {
 
         foreach(KeyValuePair<BuffType, int> kv in _propBuffDic){
             totalValue += kv.Value;
-            if (randomValue <= totalValue) {
+            if (randomValue < totalValue) {
                 return kv.Key;
             }
         }

@@ -56,17 +56,16 @@ public class GameRuleMgr {
 
         /// <summary>
         /// The speed roll picks both the speed and which angle table to use. With weights 30, 50,
-        /// 20, rolls 0 to 30 choose A, 31 to 80 choose B and the rest choose C. Because of the
-        /// &lt;= test the first band gets one extra value.
+        /// 20, rolls 0 to 29 choose A, 30 to 79 choose B and the rest choose C.
         /// </summary>
         public int GetRandomShootAngle(out float shootVelocity) {
             int randomValue = Random.Range(0, 100);
 
             ShootRangeData curShootRangeData = null;
-            if (randomValue <= minSpeedProbability) {
+            if (randomValue < minSpeedProbability) {
                 curShootRangeData = ShootRangeDataA;
                 shootVelocity = minSpeed;
-            } else if (randomValue <= middleSpeedProbability + minSpeedProbability) {
+            } else if (randomValue < middleSpeedProbability + minSpeedProbability) {
                 curShootRangeData = ShootRangeDataB;
                 shootVelocity = middleSpeed;
             } else {
@@ -75,11 +74,11 @@ public class GameRuleMgr {
             }
 
             int randomValue2 = Random.Range(0, 100);
-            if(randomValue2 <= curShootRangeData.minAngleProbability) {
+            if(randomValue2 < curShootRangeData.minAngleProbability) {
                 // The int Range excludes its max, so a band's upper angle belongs to the next
                 // band.
                 return Random.Range(curShootRangeData.minAngle, curShootRangeData.middleAngle);
-            }else if(randomValue2 <= curShootRangeData.middleAngleProbability + curShootRangeData.minAngleProbability) {
+            }else if(randomValue2 < curShootRangeData.middleAngleProbability + curShootRangeData.minAngleProbability) {
                 return Random.Range(curShootRangeData.middleAngle, curShootRangeData.middleAngle2);
             }else {
                 return Random.Range(curShootRangeData.middleAngle2, curShootRangeData.maxAngle);
@@ -113,13 +112,13 @@ public class GameRuleMgr {
 
         /// <summary>
         /// Returns a count from 1 to the array length. With weights 20, 30, 50, a roll of 35 passes
-        /// 20, then 50 at or above it gives 2. A roll past the total returns the array length.
+        /// 20, then 50 above it gives 2. A roll past the total returns the array length.
         /// </summary>
         public int GetRandomBallCount() {
             int randomValue = Random.Range(0, 100);
             int totalValue = _shootCountProbability[0];
             for(int i = 0; i < _shootCountProbability.Length; i++) {
-                if(randomValue <= totalValue){
+                if(randomValue < totalValue){
                     return i + 1;
                 }else {
                     if(i + 1 < _shootCountProbability.Length) {

@@ -67,6 +67,7 @@ public class WAudio : WLogic {
         // while 0 never loads.
         if (_config != null && UnityEngine.Random.Range(0, 10000) < _config.random)
         {
+            _playWhenLoaded = true;
             WEntry.instance.GetLogic<WAudioPool>().GetObjectNoSync(_config.path, OnClipLoadComplete);
             _state = EAudioPlayState.Loading;
         }
@@ -77,9 +78,9 @@ public class WAudio : WLogic {
     }
     private void OnClipLoadComplete(string path, UnityEngine.Object clip, object[] args)
     {
-        // A clip arriving after the config was changed or cleared is returned to the pool instead
-        // of being played.
-        if (_config != null && _config.path == path)
+        // A clip arriving after the config was changed or cleared, or after this load already got
+        // its clip, is returned to the pool instead of being played.
+        if (_config != null && _config.path == path && _state == EAudioPlayState.Loading)
         {
             _sources.clip = clip as AudioClip;
             if (_sources.clip == null)

@@ -351,16 +351,15 @@ public class WUIManager : WLogicManager {
         if (target == null) {
             return false;
         }
-        // With containFixDepth true, only the fixed list is checked when it has entries; if it is
-        // empty the result is false and the dynamic list is not consulted.
+        // With containFixDepth true, the fixed list is checked when it has entries, since its
+        // panels lie above the dynamic ones; otherwise the dynamic list decides.
         if (containFixDepth) {
             if (_fixDepthPanelList.Count != 0) {
                 return (_fixDepthPanelList[_fixDepthPanelList.Count - 1] == target);
             }
-        } else {
-            if (_dynamicDepthPanelList.Count != 0) {
-                return (_dynamicDepthPanelList[_dynamicDepthPanelList.Count - 1] == target);
-            }
+        }
+        if (_dynamicDepthPanelList.Count != 0) {
+            return (_dynamicDepthPanelList[_dynamicDepthPanelList.Count - 1] == target);
         }
         return false;
     }

@@ -185,12 +185,15 @@ public sealed class WVerifyCacheState : WGameState
                                 else
                                 {
                                     Debug.LogError("缓存内嵌版本信息文件成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                    this._inChachingWWWList[i].Dispose();
                                     this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                 }
                             }
                             else
                             {
                                 Debug.LogError("缓存内嵌资源版本信息失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                                this._inChachingWWWList[i].Dispose();
+                                this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
                             }
                             this._packWWW2ProjectDict.Remove(this._inChachingWWWList[i]);
                             this._inChachingWWWList.RemoveAt(i);
@@ -224,9 +227,9 @@ public sealed class WVerifyCacheState : WGameState
                                     '.'
                                 });
                                 // Both the part count and every parsed part must line up with the
-                                // app version. A minimum part that is greater than the matching
-                                // app part rejects the pack. Example: a minimum of "1.3.0" against
-                                // app "1.2.5" fails on the second part.
+                                // app version. The first part that differs decides: a greater
+                                // minimum part rejects the pack. Example: a minimum of "1.3.0"
+                                // against app "1.2.5" fails on the second part, "1.0.5" passes.
                                 if (array2.Length == this._currentPackVersionCodes.Count)
                                 {
                                     List<int> list = new List<int>();
@@ -249,6 +252,10 @@ public sealed class WVerifyCacheState : WGameState
                                     {
                                         for (int k = 0; k < this._currentPackVersionCodes.Count; k++)
                                         {
+                                            if (list[k] < this._currentPackVersionCodes[k])
+                                            {
+                                                break;
+                                            }
                                             if (list[k] > this._currentPackVersionCodes[k])
                                             {
                                                 flag = false;
@@ -315,11 +322,13 @@ public sealed class WVerifyCacheState : WGameState
                                 {
                                     this._isFullAssetInPack = false;
                                     Debug.LogError("缓存内嵌资源配置文件成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                    this._inChachingWWWList[i].Dispose();
                                 }
                             }
                             else
                             {
                                 Debug.LogError("缓存内嵌资源配置失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                                this._inChachingWWWList[i].Dispose();
                                 this._isFullAssetInPack = false;
                             }
                             this._packWWW2ProjectDict.Remove(this._inChachingWWWList[i]);
@@ -430,11 +439,13 @@ public sealed class WVerifyCacheState : WGameState
                             else
                             {
                                 Debug.LogError("缓存内嵌资源成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                this._inChachingWWWList[i].Dispose();
                             }
                         }
                         else
                         {
                             Debug.LogError("缓存内嵌资源失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                            this._inChachingWWWList[i].Dispose();
                             this._isFullAssetInPack = false;
                         }
                         this._inChachingWWWList.RemoveAt(i);
@@ -502,12 +513,14 @@ public sealed class WVerifyCacheState : WGameState
                                 else
                                 {
                                     Debug.LogError("缓存服务器资源版本信息文件成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                    this._inChachingWWWList[i].Dispose();
                                     this._remoteWWW2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                 }
                             }
                             else
                             {
                                 Debug.LogError("缓存远程资源版本信息失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                                this._inChachingWWWList[i].Dispose();
                             }
                             this._remoteWWW2ProjectDict.Remove(this._inChachingWWWList[i]);
                             this._inChachingWWWList.RemoveAt(i);
@@ -558,6 +571,10 @@ public sealed class WVerifyCacheState : WGameState
                                     {
                                         for (int l = 0; l < this._currentPackVersionCodes.Count; l++)
                                         {
+                                            if (list2[l] < this._currentPackVersionCodes[l])
+                                            {
+                                                break;
+                                            }
                                             if (list2[l] > this._currentPackVersionCodes[l])
                                             {
                                                 flag2 = false;
@@ -625,11 +642,13 @@ public sealed class WVerifyCacheState : WGameState
                                 {
                                     this._isFullUpdateFromRemote = false;
                                     Debug.LogError("读取远程资源配置成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                    this._inChachingWWWList[i].Dispose();
                                 }
                             }
                             else
                             {
                                 Debug.LogError("缓存远程资源配置失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                                this._inChachingWWWList[i].Dispose();
                                 this._isFullUpdateFromRemote = false;
                             }
                             this._remoteWWW2ProjectDict.Remove(this._inChachingWWWList[i]);
@@ -723,11 +742,13 @@ public sealed class WVerifyCacheState : WGameState
                             else
                             {
                                 Debug.LogError("缓存远程资源成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
+                                this._inChachingWWWList[i].Dispose();
                             }
                         }
                         else
                         {
                             Debug.LogError("缓存远程资源失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
+                            this._inChachingWWWList[i].Dispose();
                             this._isFullUpdateFromRemote = false;
                         }
                         this._inChachingWWWList.RemoveAt(i);

@@ -58,16 +58,17 @@ public class BootTests {
     }
 
     [Theory]
-    [InlineData("2.0.0")]
-    [InlineData("1.0")]
-    public void APackThatDoesNotSupportThisVersionIsNotCachedFrom(string minVersion) {
+    [InlineData("2.0.0", false)]
+    [InlineData("1.0", false)]
+    [InlineData("0.1.0", true)] // the first part that differs decides
+    public void APackIsCachedFromOnlyIfItSupportsThisVersion(string minVersion, bool cached) {
         using (TestGame game = new TestGame()) {
             string version = Path.Combine(game.CopyPack(), "bundle_resources", "assets", "version.asset.bundle");
             File.WriteAllText(version, File.ReadAllText(version).Replace("\"1.0.0\"", "\"" + minVersion + "\""));
             GameHost.Boot();
-            Assert.True(GameHost.RunUntil(() => !(WEntry.instance.gameMachine?.currentState is WVerifyCacheState), 30));
-            Assert.False(PlayerPrefs.HasKey(WPlayerPrefsKey.Valid_full_manifest_version_code.ToString()));
-            Assert.Empty(Directory.GetFiles(game.Data, "*.bundle", SearchOption.AllDirectories));
+            Assert.True(GameHost.RunUntil(() => WEntry.instance.gameMachine != null && !(WEntry.instance.gameMachine.currentState is WVerifyCacheState), 30));
+            Assert.Equal(cached, PlayerPrefs.HasKey(WPlayerPrefsKey.Valid_full_manifest_version_code.ToString()));
+            Assert.Equal(cached, Directory.GetFiles(game.Data, "__data", SearchOption.AllDirectories).Length > 0);
         }
     }
 }

@@ -7,6 +7,7 @@ using FenvaNix;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Issue 8: the debug scene, the UI manager's calls and the standalone components, each as the game or a scene hosts it.
 public class PartsTests {
@@ -14,15 +15,6 @@ public class PartsTests {
     // A fixed-depth panel (the game's own panels all have dynamic depth).
     public class TopPanel : WPanel {
         public TopPanel() : base("rate_panel", 10) { }
-    }
-
-    static string Errors(Action act) {
-        TextWriter err = Console.Error;
-        StringWriter sw = new StringWriter();
-        Console.SetError(sw);
-        act();
-        Console.SetError(err);
-        return sw.ToString();
     }
 
     static void Near(Vector3 expected, Vector3 actual) {
@@ -84,6 +76,7 @@ public class PartsTests {
             ui.ClosePanel(typeof(TopPanel), false, p => calls.Add("top closed"));
             Assert.True(GameHost.RunUntil(() => calls.Count == 4, 3));
             Assert.False(top.gameObject.activeSelf);
+            Assert.True(ui.IsPanelOnTop<PausePanel>()); // no fixed-depth panel is open
             ui.ClosePanel(new[] { typeof(ShopPanel) }, true);
             Assert.True(ui.GetPanel<PausePanel>().isClosed);
             Assert.True(ui.GetPanel<ShopPanel>().isOpened);

@@ -90,10 +90,13 @@ public class RoundEndTests {
     [Fact]
     public void TheDeadPanelCountsDownFrom10AndItsVideoRevivesTheRoundOnce() {
         using (TestGame game = Play()) {
+            // the balls die while the channel shoots them: the shooting group ends
+            for (int i = 0; i < 8; i++) Player.Trigger(Go("ball" + i), Go("WaitForEnterChannel"), true);
+            Assert.True(GameHost.RunUntil(() => Go("ball0").GetComponentInChildren<Rigidbody2D>().simulated, 6));
             Kill(50);
             Player.Step();
             Assert.True(Shown("dead_panel"));
-            Player.Run(2.5f);
+            Assert.DoesNotContain("balllist is empty", Errors(() => Player.Run(2.5f)));
             Assert.Equal("8", Text("CountDownText"));
             Assert.Equal(0.75f, Go("CountDownContent").GetComponent<Image>().fillAmount, 2);
             Assert.Contains("SDK: showVideo()", Output(() => Command("click Button_WatchAds")));

@@ -141,6 +141,7 @@ public class RoundTests {
             Assert.Contains("Text_addScore: +1", GameHost.Screen());
 
             PowerUp("AddScore");
+            SpriteRenderer pickup = Look("AddScore");
             Enter("ball5", "AddScore");
             Player.Step();
             Assert.Equal(new Color(0.3f, 0.8f, 1), Look("ball5").color);
@@ -161,6 +162,10 @@ public class RoundTests {
             Assert.Equal("11", Score());
 
             PowerUp("AddGold");
+            // the removed AddScore pickup's colour cycle has stopped
+            Color left = pickup.color;
+            Player.Run(1);
+            Assert.Equal(left, pickup.color);
             Enter("ball7", "AddGold");
             Player.Step();
             Assert.Equal("1", TestGame.Text("money_count").text);

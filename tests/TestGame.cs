@@ -77,6 +77,15 @@ public sealed class TestGame : IDisposable {
         return w.ToString();
     }
 
+    // What the game logged as warnings and errors meanwhile.
+    public static string Errors(Action action) {
+        TextWriter old = Console.Error;
+        StringWriter w = new StringWriter();
+        Console.SetError(w);
+        try { action(); } finally { Console.SetError(old); }
+        return w.ToString();
+    }
+
     public static Text Text(string node) {
         return GameObject.Find(node).GetComponent<Text>();
     }

@@ -84,16 +84,17 @@ public class UpdateLanguageAudioTests {
     }
 
     [Theory]
-    [InlineData("1.0.1")]
-    [InlineData("1.0")]
-    public void ACdnThatDoesNotSupportThisVersionIsNotUpdatedFrom(string minVersion) {
+    [InlineData("1.0.1", false)]
+    [InlineData("1.0", false)]
+    [InlineData("0.1.0", true)] // the first part that differs decides
+    public void ACdnIsUpdatedFromOnlyIfItSupportsThisVersion(string minVersion, bool updated) {
         using (TestGame game = new TestGame()) {
             string cdn = MakeCdn(game, "UPDATE_MODE=Auto");
             string version = Path.Combine(cdn, "bundle_resources/assets/version.asset.bundle");
             File.WriteAllText(version, File.ReadAllText(version).Replace("1.0.0", minVersion));
             game.Boot();
-            Assert.Equal(1, Pref(WPlayerPrefsKey.Pre_manifest_version_code));
-            Assert.Equal("PLAY", TestGame.Text("Text_Play").text);
+            Assert.Equal(updated ? 2 : 1, Pref(WPlayerPrefsKey.Pre_manifest_version_code));
+            Assert.Equal(updated ? "GO" : "PLAY", TestGame.Text("Text_Play").text);
         }
     }
 
@@ -224,6 +225,12 @@ public class UpdateLanguageAudioTests {
             Edit(pack, AudioSheet, "\"key\":10010,\"soundType\":1,\"volume\":1,\"random\":10000", "\"key\":10010,\"soundType\":1,\"volume\":1,\"random\":0");
             game.Boot();
             WAudioManager audio = WEntry.instance.GetManager<WAudioManager>();
+            // the music asked for again after it was stopped while loading plays once loaded
+            audio.Stop(10021);
+            audio.Play(10021);
+            audio.Stop(10021);
+            audio.Play(10021);
+            Assert.True(GameHost.RunUntil(() => Playing("bgm") != null, 1));
             AudioSource bgm = Playing("bgm");
             Assert.Equal(0.8f, bgm.volume, 3);
             audio.golbalVolume = 0.5f;

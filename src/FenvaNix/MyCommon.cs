@@ -17,8 +17,8 @@ namespace FenvaNix {
             foreach (Renderer cr in childRenderers) {
                 newCenter += cr.bounds.center;
             }
-            // Zero renderers makes this 0/0, giving a NaN centre.
-            newCenter /= childRenderers.Length;
+            // With zero renderers the centre stays at the origin.
+            newCenter /= Mathf.Max(1, childRenderers.Length);
             // Starts from the average centre with zero size, then grows to cover every renderer,
             // so the result never includes the origin unless a renderer does.
             Bounds newBounds = new Bounds(newCenter, Vector3.zero);
