@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
-// Issue 8: the debug scene, the UI manager's calls and the standalone components, each as the game or a scene hosts it.
+// The debug scene, the UI manager's calls and the standalone components, each as the game or a scene hosts it.
 public class PartsTests {
 
     // A fixed-depth panel (the game's own panels all have dynamic depth).

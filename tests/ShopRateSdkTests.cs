@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the shop, the rate panel and the SDK rules, through the host's boot and input calls.
+// The shop, the rate panel and the SDK rules, through the host's boot and input calls.
 public class ShopRateSdkTests : IDisposable {
 
     readonly TestGame game = new TestGame();
