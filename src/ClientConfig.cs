@@ -16,7 +16,7 @@ public static class ClientConfig {
     public static string PACK_ASSET_ROOT_PATH { get { return Application.streamingAssetsPath + "/"; } }
 
     //资源服务器根目录, 没有配置CDN时为空
-    public static string REOMTE_ASSET_ROOT_PATH { get; private set; } = string.Empty;
+    public static string REMOTE_ASSET_ROOT_PATH { get; private set; } = string.Empty;
 
     public static EAssetsUpdateMode UPDATE_MODE { get; private set; } = EAssetsUpdateMode.Off;
 
@@ -53,7 +53,7 @@ public static class ClientConfig {
         }
 
         string cdn = Get(values, ConfigKey.CDN);
-        REOMTE_ASSET_ROOT_PATH = cdn == string.Empty || cdn.EndsWith("/") ? cdn : cdn + "/";
+        REMOTE_ASSET_ROOT_PATH = cdn == string.Empty || cdn.EndsWith("/") ? cdn : cdn + "/";
         EAssetsUpdateMode mode;
         UPDATE_MODE = Enum.TryParse(Get(values, ConfigKey.UPDATE_MODE), true, out mode) ? mode : EAssetsUpdateMode.Off;
         int num;

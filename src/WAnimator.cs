@@ -32,7 +32,7 @@ public class WAnimator : WLogic
         }
     }
 
-    public bool enableAmination
+    public bool enableAnimation
     {
         get { return _animator != null && _animator.runtimeAnimatorController != null; }
     }

@@ -37,11 +37,11 @@ public class WAudio : WLogic {
                 // a config the target is 1.
                 if (_config.soundType == 0)
                 {//背景音乐
-                    return _config.volume * WEntry.instance.GetManager<WAudioManager>().golbalVolume * WEntry.instance.GetManager<WAudioManager>().music_volume;
+                    return _config.volume * WEntry.instance.GetManager<WAudioManager>().globalVolume * WEntry.instance.GetManager<WAudioManager>().music_volume;
                 }
                 else
                 {//游戏音效
-                    return _config.volume * WEntry.instance.GetManager<WAudioManager>().golbalVolume * WEntry.instance.GetManager<WAudioManager>().effect_volume;
+                    return _config.volume * WEntry.instance.GetManager<WAudioManager>().globalVolume * WEntry.instance.GetManager<WAudioManager>().effect_volume;
                 }
             }
             return 1f;

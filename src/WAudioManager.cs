@@ -8,7 +8,7 @@ public class WAudioManager : WLogicManager {
 
     private List<WAudio> _audios = new List<WAudio>();
 
-    public float golbalVolume { get; set; } = 1f;
+    public float globalVolume { get; set; } = 1f;
 
     public float music_volume { get; set; } = 1f;
 

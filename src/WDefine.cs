@@ -54,7 +54,7 @@ public static class WDefine
     /// <summary>
     /// sprite的资源路径 folder
     /// </summary>
-    public const string sprite_floder_root = "Assets/WSprites";
+    public const string sprite_folder_root = "Assets/WSprites";
     /// <summary>
     /// 公共资源的图集的路径 folder
     /// </summary>

@@ -52,24 +52,24 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
     //通过id读取对应一行数据
     public T GetRowData(uint key)
     {
-        T temp = null;
-        key2RowDataDict.TryGetValue((int)key, out temp);
+        T rowData = null;
+        key2RowDataDict.TryGetValue((int)key, out rowData);
         // Key 0 is treated as "no reference" and returns null without a warning.
-        if(temp == null && key != 0)
+        if(rowData == null && key != 0)
         {
-            Debug.LogWarning("can't fing id:" + key +" in staticdata:" + this.GetType());
+            Debug.LogWarning("can't find id:" + key +" in staticdata:" + this.GetType());
         }
-        return temp;
+        return rowData;
     }
     public T GetRowData(int key)
     {
-        T temp = null;
-        key2RowDataDict.TryGetValue(key, out temp);
-        if(temp == null && key != 0)
+        T rowData = null;
+        key2RowDataDict.TryGetValue(key, out rowData);
+        if(rowData == null && key != 0)
         {
-            Debug.LogWarning("can't fing id:" + key + " in staticdata:" + this.GetType());
+            Debug.LogWarning("can't find id:" + key + " in staticdata:" + this.GetType());
         }
-        return temp;
+        return rowData;
     }
 
 
@@ -159,13 +159,13 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
         string _s = System.Convert.ToString(arg);
         if (string.IsNullOrEmpty(_s) || _s.Equals("0"))
         {
-            return Vector3.zero;
+            return Vector2.zero;
         }
 
         string[] _strArr = _s.Split(separator1.ToCharArray());
         if (_strArr.Length != 2)
         {
-            return Vector3.zero;
+            return Vector2.zero;
         }
 
         float x = GetFloat(_strArr[0]);
@@ -215,9 +215,9 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
             return color;
         }
 
-        color.r = (float)GetFloat(_strArr[0]) / 255;
-        color.g = (float)GetFloat(_strArr[1]) / 255;
-        color.b = (float)GetFloat(_strArr[2]) / 255;
+        color.r = GetFloat(_strArr[0]) / 255;
+        color.g = GetFloat(_strArr[1]) / 255;
+        color.b = GetFloat(_strArr[2]) / 255;
         return color;
     }
     /// <summary>

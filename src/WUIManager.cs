@@ -13,15 +13,14 @@ public class WUIManager : WLogicManager {
     private Font _defaultFont;           //UI文本默认字体
     private RuntimeAnimatorController _defaultAnimatorController;    //面板的默认动画控制器
     private Canvas _canvas;         //游戏的Canvas
-    private CanvasScaler _canvasScale;
+    private CanvasScaler _canvasScaler;
 
     public WUIManager() {
 
         //Canvas
-        GameObject canvasObj = null;
         // Find returns null when no child is named "Canvas", so .gameObject throws before the null
         // check below can run; the check only guards the case where the object exists.
-        canvasObj = WEntry.instance.transform.Find("Canvas").gameObject;
+        GameObject canvasObj = WEntry.instance.transform.Find("Canvas").gameObject;
         if (canvasObj != null) {
             _canvas = canvasObj.GetComponent<Canvas>();
         }
@@ -31,13 +30,13 @@ public class WUIManager : WLogicManager {
             foreach (Transform child in _canvas.transform) {
                 child.gameObject.SetActive(false);
             }
-            _canvasScale = _canvas.GetComponent<CanvasScaler>();
+            _canvasScaler = _canvas.GetComponent<CanvasScaler>();
         }
 
         //UICamera
-        canvasObj = WEntry.instance.transform.Find("UICamera").gameObject;
-        if (canvasObj != null) {
-            _uicamera = canvasObj.GetComponent<Camera>();
+        GameObject uiCameraObj = WEntry.instance.transform.Find("UICamera").gameObject;
+        if (uiCameraObj != null) {
+            _uicamera = uiCameraObj.GetComponent<Camera>();
         }
 
         //error
@@ -87,8 +86,8 @@ public class WUIManager : WLogicManager {
         get { return _canvas; }
     }
 
-    public CanvasScaler canvasScale {
-        get { return _canvasScale; }
+    public CanvasScaler canvasScaler {
+        get { return _canvasScaler; }
     }
 
     #region
@@ -442,22 +441,22 @@ public class WUIManager : WLogicManager {
         string path = string.Empty;
         switch (assetType) {
         case UIAssetType.Panel:
-            path = "bundle_resources/" + "Assets/WPanels".ToLower() + "/" + assetName + ".prefab";
+            path = WDefine.project_resources_bundle_folder_name + "/" + WDefine.panel_prefab_root.ToLower() + "/" + assetName + ".prefab";
             break;
         case UIAssetType.Component:
-            path = "bundle_resources/" + "Assets/WComponents".ToLower() + "/" + assetName + ".prefab";
+            path = WDefine.project_resources_bundle_folder_name + "/" + WDefine.component_prefab_root.ToLower() + "/" + assetName + ".prefab";
             break;
         case UIAssetType.Atlas:
-            path = "bundle_resources/" + "Assets/WAtlases".ToLower() + "/" + assetName + ".prefab";
+            path = WDefine.project_resources_bundle_folder_name + "/" + WDefine.atlas_prefab_root.ToLower() + "/" + assetName + ".prefab";
             break;
         case UIAssetType.UIEffect:
-            path = "bundle_resources/" + "Assets/WEffects".ToLower() + "/" + assetName + ".prefab";
+            path = WDefine.project_resources_bundle_folder_name + "/" + WDefine.effect_prefab_root.ToLower() + "/" + assetName + ".prefab";
             break;
         default:
             path = assetName;
             break;
         }
-        return (path.ToLower() + ".bundle");
+        return (path.ToLower() + WDefine.BUNDLE_SUFFIX);
     }
     #endregion
 }

@@ -38,13 +38,13 @@ public sealed class WVerifyCacheState : WGameState
 
     private bool _isFullUpdateFromRemote = true;
 
-    private Dictionary<EResourcesProject, AssetsVersionInfo> _packWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+    private Dictionary<EResourcesProject, AssetsVersionInfo> _packProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
 
     private Dictionary<WWW, EResourcesProject> _packWWW2ProjectDict = new Dictionary<WWW, EResourcesProject>();
 
     private Dictionary<EResourcesProject, AssetBundleManifest> _packProject2ManifestDict = new Dictionary<EResourcesProject, AssetBundleManifest>();
 
-    private Dictionary<EResourcesProject, AssetsVersionInfo> _remoteWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+    private Dictionary<EResourcesProject, AssetsVersionInfo> _remoteProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
 
     private Dictionary<WWW, EResourcesProject> _remoteWWW2ProjectDict = new Dictionary<WWW, EResourcesProject>();
 
@@ -93,7 +93,7 @@ public sealed class WVerifyCacheState : WGameState
             WEntry.instance.GetManager<WUIManager>().OpenPanel<WVerifyCachePanel>(true, null, new object[0]);
             this._verifyStartDT = DateTime.Now;
             string version = Application.version;
-            string[] array = version.Split(new char[]
+            string[] versionParts = version.Split(new char[]
             {
                 '.'
             });
@@ -101,14 +101,13 @@ public sealed class WVerifyCacheState : WGameState
             // not a number clears the whole list. With an empty list, no supportMinVersionCode can
             // match its part count, so every version check below fails. Example: "1.2.3" gives [1,
             // 2, 3].
-            int num;
-            string[] array2 = array;
-            for (int i = 0; i < array2.Length; i++)
+            int code;
+            for (int i = 0; i < versionParts.Length; i++)
             {
-                string s = array2[i];
-                if (int.TryParse(s, out num))
+                string s = versionParts[i];
+                if (int.TryParse(s, out code))
                 {
-                    this._currentPackVersionCodes.Add(num);
+                    this._currentPackVersionCodes.Add(code);
                 }
                 else
                 {
@@ -137,8 +136,7 @@ public sealed class WVerifyCacheState : WGameState
     public override void DoUpdate()
     {
         base.DoUpdate();
-        WVerifyCacheState.ECheckState checkState = this._checkState;
-        switch (checkState)
+        switch (this._checkState)
         {
             case WVerifyCacheState.ECheckState.CachingPackVersionInfo:
                 {
@@ -155,20 +153,20 @@ public sealed class WVerifyCacheState : WGameState
                                 if (this._inChachingWWWList[i].assetBundle != null)
                                 {
                                     Debug.Log("缓存内嵌资源版本信息文件成功,url" + this._inChachingWWWList[i].url);
-                                    AssetsVersionInfo[] array = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetsVersionInfo>();
+                                    AssetsVersionInfo[] versionInfos = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetsVersionInfo>();
                                     // Unload(false) releases the bundle but keeps the assets
                                     // already loaded from it, so the version info object read
                                     // above stays usable after the WWW is disposed.
                                     this._inChachingWWWList[i].assetBundle.Unload(false);
                                     this._inChachingWWWList[i].Dispose();
-                                    if (array == null || array.Length == 0)
+                                    if (versionInfos == null || versionInfos.Length == 0)
                                     {
                                         Debug.LogError("内嵌资源版本信息读取失败,url " + this._inChachingWWWList[i].url);
                                         // A project whose bundle yields no version info is
                                         // recorded with a null value. Any null makes the
                                         // compatibility check below fail, and the pack is then
                                         // skipped.
-                                        this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
+                                        this._packProject2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                     }
                                     else
                                     {
@@ -177,23 +175,23 @@ public sealed class WVerifyCacheState : WGameState
                                             "内嵌资源版本信息 ",
                                             this._packWWW2ProjectDict[this._inChachingWWWList[i]],
                                             " 这套资源支持的最低应用程序版本 ",
-                                            array[0].supportMinVersionCode
+                                            versionInfos[0].supportMinVersionCode
                                         }));
-                                        this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], array[0]);
+                                        this._packProject2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], versionInfos[0]);
                                     }
                                 }
                                 else
                                 {
                                     Debug.LogError("缓存内嵌版本信息文件成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
                                     this._inChachingWWWList[i].Dispose();
-                                    this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
+                                    this._packProject2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                 }
                             }
                             else
                             {
                                 Debug.LogError("缓存内嵌资源版本信息失败,url " + this._inChachingWWWList[i].url + " error " + this._inChachingWWWList[i].error);
                                 this._inChachingWWWList[i].Dispose();
-                                this._packWWW2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
+                                this._packProject2VersionInfo.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], null);
                             }
                             this._packWWW2ProjectDict.Remove(this._inChachingWWWList[i]);
                             this._inChachingWWWList.RemoveAt(i);
@@ -209,20 +207,20 @@ public sealed class WVerifyCacheState : WGameState
                     // finished.
                     if (this._inChachingWWWList.Count == 0)
                     {
-                        bool flag = true;
-                        using (Dictionary<EResourcesProject, AssetsVersionInfo>.ValueCollection.Enumerator enumerator = this._packWWW2VersionInfo.Values.GetEnumerator())
+                        bool isPackSupported = true;
+                        using (Dictionary<EResourcesProject, AssetsVersionInfo>.ValueCollection.Enumerator enumerator = this._packProject2VersionInfo.Values.GetEnumerator())
                         {
                             while (enumerator.MoveNext())
                             {
-                                AssetsVersionInfo current = enumerator.Current;
-                                // Once the flag is false, enumeration stops. A single incompatible
+                                AssetsVersionInfo versionInfo = enumerator.Current;
+                                // Once isPackSupported is false, enumeration stops. A single incompatible
                                 // or unreadable project rejects the whole pack.
-                                if (current == null || !flag)
+                                if (versionInfo == null || !isPackSupported)
                                 {
-                                    flag = false;
+                                    isPackSupported = false;
                                     break;
                                 }
-                                string[] array2 = current.supportMinVersionCode.Split(new char[]
+                                string[] minVersionParts = versionInfo.supportMinVersionCode.Split(new char[]
                                 {
                                     '.'
                                 });
@@ -230,35 +228,34 @@ public sealed class WVerifyCacheState : WGameState
                                 // app version. The first part that differs decides: a greater
                                 // minimum part rejects the pack. Example: a minimum of "1.3.0"
                                 // against app "1.2.5" fails on the second part, "1.0.5" passes.
-                                if (array2.Length == this._currentPackVersionCodes.Count)
+                                if (minVersionParts.Length == this._currentPackVersionCodes.Count)
                                 {
-                                    List<int> list = new List<int>();
-                                    int num;
-                                    string[] array3 = array2;
-                                    for (int j = 0; j < array3.Length; j++)
+                                    List<int> minVersionCodes = new List<int>();
+                                    int code;
+                                    for (int j = 0; j < minVersionParts.Length; j++)
                                     {
-                                        string s = array3[j];
-                                        if (int.TryParse(s, out num))
+                                        string s = minVersionParts[j];
+                                        if (int.TryParse(s, out code))
                                         {
-                                            list.Add(num);
+                                            minVersionCodes.Add(code);
                                         }
                                         else
                                         {
-                                            list.Clear();
+                                            minVersionCodes.Clear();
                                             break;
                                         }
                                     }
-                                    if (list.Count == this._currentPackVersionCodes.Count)
+                                    if (minVersionCodes.Count == this._currentPackVersionCodes.Count)
                                     {
                                         for (int k = 0; k < this._currentPackVersionCodes.Count; k++)
                                         {
-                                            if (list[k] < this._currentPackVersionCodes[k])
+                                            if (minVersionCodes[k] < this._currentPackVersionCodes[k])
                                             {
                                                 break;
                                             }
-                                            if (list[k] > this._currentPackVersionCodes[k])
+                                            if (minVersionCodes[k] > this._currentPackVersionCodes[k])
                                             {
-                                                flag = false;
+                                                isPackSupported = false;
                                                 Debug.LogError("内嵌资源包不支持当前版本应用程序!");
                                                 break;
                                             }
@@ -266,20 +263,20 @@ public sealed class WVerifyCacheState : WGameState
                                     }
                                     else
                                     {
-                                        flag = false;
+                                        isPackSupported = false;
                                         Debug.LogError("内嵌资源包版本号和应用程序版本号规则不匹配!");
                                     }
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isPackSupported = false;
                                     Debug.LogError("内嵌资源包版本号和应用程序版本号规则不匹配!");
                                 }
                             }
                         }
                         // Compatible pack assets are cached first. Otherwise the pack is skipped,
                         // and the flow goes straight to the remote check.
-                        if (flag)
+                        if (isPackSupported)
                         {
                             this.CachePackManifest();
                         }
@@ -305,17 +302,17 @@ public sealed class WVerifyCacheState : WGameState
                                     // Only the first manifest asset in each bundle is used. A
                                     // missing manifest marks the pack as not containing a full
                                     // asset set, but the remaining projects still continue.
-                                    AssetBundleManifest[] array4 = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetBundleManifest>();
+                                    AssetBundleManifest[] manifests = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetBundleManifest>();
                                     this._inChachingWWWList[i].assetBundle.Unload(false);
                                     this._inChachingWWWList[i].Dispose();
-                                    if (array4 == null || array4.Length == 0)
+                                    if (manifests == null || manifests.Length == 0)
                                     {
                                         this._isFullAssetInPack = false;
                                         Debug.LogError("内置资源配置文件没有有效的Manifest,url " + this._inChachingWWWList[i].url);
                                     }
                                     else
                                     {
-                                        this._packProject2ManifestDict.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], array4[0]);
+                                        this._packProject2ManifestDict.Add(this._packWWW2ProjectDict[this._inChachingWWWList[i]], manifests[0]);
                                     }
                                 }
                                 else
@@ -354,13 +351,13 @@ public sealed class WVerifyCacheState : WGameState
                         {
                             while (enumerator2.MoveNext())
                             {
-                                AssetBundleManifest current2 = enumerator2.Current;
+                                AssetBundleManifest manifest = enumerator2.Current;
                                 // Each manifest gets its own queue of bundle names. Names are
                                 // taken from the front, and a manifest's entry is removed once its
                                 // queue is empty. An empty dictionary therefore means nothing is
                                 // left to queue.
-                                this._allWaitingCacheBundleDict.Add(current2, WTools.ToDynList<string>(current2.GetAllAssetBundles()));
-                                this._currentCheckTotalProgress += (float)this._allWaitingCacheBundleDict[current2].Count;
+                                this._allWaitingCacheBundleDict.Add(manifest, WTools.ToDynList<string>(manifest.GetAllAssetBundles()));
+                                this._currentCheckTotalProgress += this._allWaitingCacheBundleDict[manifest].Count;
                             }
                         }
                         this._checkState = WVerifyCacheState.ECheckState.CachingPackAssets;
@@ -380,32 +377,32 @@ public sealed class WVerifyCacheState : WGameState
                         {
                             while (enumerator3.MoveNext())
                             {
-                                KeyValuePair<EResourcesProject, AssetBundleManifest> current3 = enumerator3.Current;
+                                KeyValuePair<EResourcesProject, AssetBundleManifest> projectManifest = enumerator3.Current;
                                 // Queues are keyed by the manifest object, not by the project, so
                                 // the lookup goes through the value of each project entry.
-                                if (this._allWaitingCacheBundleDict.ContainsKey(current3.Value) && this._allWaitingCacheBundleDict[current3.Value].Count != 0)
+                                if (this._allWaitingCacheBundleDict.ContainsKey(projectManifest.Value) && this._allWaitingCacheBundleDict[projectManifest.Value].Count != 0)
                                 {
-                                    Hash128 assetBundleHash = current3.Value.GetAssetBundleHash(this._allWaitingCacheBundleDict[current3.Value][0]);
-                                    string text = ClientConfig.PACK_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(current3.Key) + "/" + this._allWaitingCacheBundleDict[current3.Value][0];
-                                    if (text.Contains("http"))
+                                    Hash128 assetBundleHash = projectManifest.Value.GetAssetBundleHash(this._allWaitingCacheBundleDict[projectManifest.Value][0]);
+                                    string bundleUrl = ClientConfig.PACK_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(projectManifest.Key) + "/" + this._allWaitingCacheBundleDict[projectManifest.Value][0];
+                                    if (bundleUrl.Contains("http"))
                                     {
-                                        text = Uri.EscapeUriString(text);
+                                        bundleUrl = Uri.EscapeUriString(bundleUrl);
                                     }
                                     // The name is dequeued before the cache test. A bundle that is
                                     // already cached at this hash is dropped without a request.
-                                    this._allWaitingCacheBundleDict[current3.Value].RemoveAt(0);
-                                    if (this._allWaitingCacheBundleDict[current3.Value].Count == 0)
+                                    this._allWaitingCacheBundleDict[projectManifest.Value].RemoveAt(0);
+                                    if (this._allWaitingCacheBundleDict[projectManifest.Value].Count == 0)
                                     {
-                                        this._allWaitingCacheBundleDict.Remove(current3.Value);
+                                        this._allWaitingCacheBundleDict.Remove(projectManifest.Value);
                                     }
                                     // The manifest hash acts as the cache version. Only bundles
                                     // whose exact hash is missing from Unity's cache are fetched.
-                                    if (!Caching.IsVersionCached(text, assetBundleHash))
+                                    if (!Caching.IsVersionCached(bundleUrl, assetBundleHash))
                                     {
                                         Debug.Log(string.Concat(new object[]
                                         {
                                             "需要从内嵌资源缓存,url ",
-                                            text,
+                                            bundleUrl,
                                             " hash128",
                                             assetBundleHash
                                         }));
@@ -413,7 +410,7 @@ public sealed class WVerifyCacheState : WGameState
                                         // the cache. The flag decides below whether the pack's
                                         // manifest version is saved as the usable one.
                                         this._hasNewAssetCacheFromPack = true;
-                                        this._inChachingWWWList.Add(WWW.LoadFromCacheOrDownload(text, assetBundleHash));
+                                        this._inChachingWWWList.Add(WWW.LoadFromCacheOrDownload(bundleUrl, assetBundleHash));
                                         break;
                                     }
                                 }
@@ -487,16 +484,16 @@ public sealed class WVerifyCacheState : WGameState
                                 if (this._inChachingWWWList[i].assetBundle != null)
                                 {
                                     Debug.Log("缓存服务器资源版本信息文件成功,url" + this._inChachingWWWList[i].url);
-                                    AssetsVersionInfo[] array5 = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetsVersionInfo>();
+                                    AssetsVersionInfo[] versionInfos = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetsVersionInfo>();
                                     this._inChachingWWWList[i].assetBundle.Unload(false);
                                     this._inChachingWWWList[i].Dispose();
-                                    if (array5 == null || array5.Length == 0)
+                                    if (versionInfos == null || versionInfos.Length == 0)
                                     {
                                         Debug.LogError("远程资源版本信息读取失败,url " + this._inChachingWWWList[i].url);
                                         // Null entries mark remote projects whose version info
                                         // could not be read. The check below then refuses the
                                         // whole remote update.
-                                        this._remoteWWW2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], null);
+                                        this._remoteProject2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                     }
                                     else
                                     {
@@ -505,16 +502,16 @@ public sealed class WVerifyCacheState : WGameState
                                             "远程资源版本信息 ",
                                             this._remoteWWW2ProjectDict[this._inChachingWWWList[i]],
                                             " supportMinVersionCode ",
-                                            array5[0].supportMinVersionCode
+                                            versionInfos[0].supportMinVersionCode
                                         }));
-                                        this._remoteWWW2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], array5[0]);
+                                        this._remoteProject2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], versionInfos[0]);
                                     }
                                 }
                                 else
                                 {
                                     Debug.LogError("缓存服务器资源版本信息文件成功,但是没有有效的Assetbundle,url " + this._inChachingWWWList[i].url);
                                     this._inChachingWWWList[i].Dispose();
-                                    this._remoteWWW2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], null);
+                                    this._remoteProject2VersionInfo.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], null);
                                 }
                             }
                             else
@@ -534,50 +531,49 @@ public sealed class WVerifyCacheState : WGameState
                     }
                     if (this._inChachingWWWList.Count == 0)
                     {
-                        bool flag2 = true;
-                        using (Dictionary<EResourcesProject, AssetsVersionInfo>.ValueCollection.Enumerator enumerator4 = this._remoteWWW2VersionInfo.Values.GetEnumerator())
+                        bool isRemoteSupported = true;
+                        using (Dictionary<EResourcesProject, AssetsVersionInfo>.ValueCollection.Enumerator enumerator4 = this._remoteProject2VersionInfo.Values.GetEnumerator())
                         {
                             while (enumerator4.MoveNext())
                             {
-                                AssetsVersionInfo current4 = enumerator4.Current;
-                                if (current4 == null || !flag2)
+                                AssetsVersionInfo versionInfo = enumerator4.Current;
+                                if (versionInfo == null || !isRemoteSupported)
                                 {
-                                    flag2 = false;
+                                    isRemoteSupported = false;
                                     break;
                                 }
-                                string[] array6 = current4.supportMinVersionCode.Split(new char[]
+                                string[] minVersionParts = versionInfo.supportMinVersionCode.Split(new char[]
                                 {
                                     '.'
                                 });
-                                if (array6.Length == this._currentPackVersionCodes.Count)
+                                if (minVersionParts.Length == this._currentPackVersionCodes.Count)
                                 {
-                                    List<int> list2 = new List<int>();
-                                    int num;
-                                    string[] array7 = array6;
-                                    for (int index = 0; index < array7.Length; index++)
+                                    List<int> minVersionCodes = new List<int>();
+                                    int code;
+                                    for (int index = 0; index < minVersionParts.Length; index++)
                                     {
-                                        string s = array7[index];
-                                        if (int.TryParse(s, out num))
+                                        string s = minVersionParts[index];
+                                        if (int.TryParse(s, out code))
                                         {
-                                            list2.Add(num);
+                                            minVersionCodes.Add(code);
                                         }
                                         else
                                         {
-                                            list2.Clear();
+                                            minVersionCodes.Clear();
                                             break;
                                         }
                                     }
-                                    if (list2.Count == this._currentPackVersionCodes.Count)
+                                    if (minVersionCodes.Count == this._currentPackVersionCodes.Count)
                                     {
                                         for (int l = 0; l < this._currentPackVersionCodes.Count; l++)
                                         {
-                                            if (list2[l] < this._currentPackVersionCodes[l])
+                                            if (minVersionCodes[l] < this._currentPackVersionCodes[l])
                                             {
                                                 break;
                                             }
-                                            if (list2[l] > this._currentPackVersionCodes[l])
+                                            if (minVersionCodes[l] > this._currentPackVersionCodes[l])
                                             {
-                                                flag2 = false;
+                                                isRemoteSupported = false;
                                                 Debug.LogError("远程资源包不支持当前版本应用程序!");
                                                 break;
                                             }
@@ -585,13 +581,13 @@ public sealed class WVerifyCacheState : WGameState
                                     }
                                     else
                                     {
-                                        flag2 = false;
+                                        isRemoteSupported = false;
                                         Debug.LogError("远程资源包版本号和应用程序版本号规则不匹配!");
                                     }
                                 }
                                 else
                                 {
-                                    flag2 = false;
+                                    isRemoteSupported = false;
                                     Debug.LogError("远程资源包版本号和应用程序版本号规则不匹配!");
                                 }
                             }
@@ -599,7 +595,7 @@ public sealed class WVerifyCacheState : WGameState
                         // An incompatible or unreadable remote version ends verification
                         // immediately. The remote manifests are never requested and no remote
                         // assets are cached.
-                        if (flag2)
+                        if (isRemoteSupported)
                         {
                             this.CacheRemoteManifest();
                         }
@@ -622,10 +618,10 @@ public sealed class WVerifyCacheState : WGameState
                                 if (this._inChachingWWWList[i].assetBundle != null)
                                 {
                                     Debug.Log("缓存服务器资源配置成功,url " + this._inChachingWWWList[i].url);
-                                    AssetBundleManifest[] array8 = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetBundleManifest>();
+                                    AssetBundleManifest[] manifests = this._inChachingWWWList[i].assetBundle.LoadAllAssets<AssetBundleManifest>();
                                     this._inChachingWWWList[i].assetBundle.Unload(false);
                                     this._inChachingWWWList[i].Dispose();
-                                    if (array8 == null || array8.Length == 0)
+                                    if (manifests == null || manifests.Length == 0)
                                     {
                                         // Any missing remote manifest marks the update as
                                         // incomplete. The bundles of the manifests that did load
@@ -635,7 +631,7 @@ public sealed class WVerifyCacheState : WGameState
                                     }
                                     else
                                     {
-                                        this._remoteProject2ManifestDict.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], array8[0]);
+                                        this._remoteProject2ManifestDict.Add(this._remoteWWW2ProjectDict[this._inChachingWWWList[i]], manifests[0]);
                                     }
                                 }
                                 else
@@ -672,12 +668,12 @@ public sealed class WVerifyCacheState : WGameState
                         {
                             while (enumerator5.MoveNext())
                             {
-                                AssetBundleManifest current5 = enumerator5.Current;
+                                AssetBundleManifest manifest = enumerator5.Current;
                                 // The remote queues are rebuilt from scratch. The shared
                                 // dictionary still holds nothing from the pack step, because that
                                 // step emptied it before moving on.
-                                this._allWaitingCacheBundleDict.Add(current5, WTools.ToDynList<string>(current5.GetAllAssetBundles()));
-                                this._currentCheckTotalProgress += (float)this._allWaitingCacheBundleDict[current5].Count;
+                                this._allWaitingCacheBundleDict.Add(manifest, WTools.ToDynList<string>(manifest.GetAllAssetBundles()));
+                                this._currentCheckTotalProgress += this._allWaitingCacheBundleDict[manifest].Count;
                             }
                         }
                         this._checkState = WVerifyCacheState.ECheckState.CachingRemoteAssets;
@@ -695,30 +691,30 @@ public sealed class WVerifyCacheState : WGameState
                         {
                             while (enumerator6.MoveNext())
                             {
-                                KeyValuePair<EResourcesProject, AssetBundleManifest> current6 = enumerator6.Current;
-                                if (this._allWaitingCacheBundleDict.ContainsKey(current6.Value) && this._allWaitingCacheBundleDict[current6.Value].Count != 0)
+                                KeyValuePair<EResourcesProject, AssetBundleManifest> projectManifest = enumerator6.Current;
+                                if (this._allWaitingCacheBundleDict.ContainsKey(projectManifest.Value) && this._allWaitingCacheBundleDict[projectManifest.Value].Count != 0)
                                 {
-                                    Hash128 assetBundleHash2 = current6.Value.GetAssetBundleHash(this._allWaitingCacheBundleDict[current6.Value][0]);
-                                    string text2 = ClientConfig.REOMTE_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(current6.Key) + "/" + this._allWaitingCacheBundleDict[current6.Value][0];
-                                    if (text2.Contains("http"))
+                                    Hash128 assetBundleHash = projectManifest.Value.GetAssetBundleHash(this._allWaitingCacheBundleDict[projectManifest.Value][0]);
+                                    string bundleUrl = ClientConfig.REMOTE_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(projectManifest.Key) + "/" + this._allWaitingCacheBundleDict[projectManifest.Value][0];
+                                    if (bundleUrl.Contains("http"))
                                     {
-                                        text2 = Uri.EscapeUriString(text2);
+                                        bundleUrl = Uri.EscapeUriString(bundleUrl);
                                     }
-                                    this._allWaitingCacheBundleDict[current6.Value].RemoveAt(0);
-                                    if (this._allWaitingCacheBundleDict[current6.Value].Count == 0)
+                                    this._allWaitingCacheBundleDict[projectManifest.Value].RemoveAt(0);
+                                    if (this._allWaitingCacheBundleDict[projectManifest.Value].Count == 0)
                                     {
-                                        this._allWaitingCacheBundleDict.Remove(current6.Value);
+                                        this._allWaitingCacheBundleDict.Remove(projectManifest.Value);
                                     }
-                                    if (!Caching.IsVersionCached(text2, assetBundleHash2))
+                                    if (!Caching.IsVersionCached(bundleUrl, assetBundleHash))
                                     {
                                         Debug.Log(string.Concat(new object[]
                                         {
                                             "需要从服务器缓存资源,url ",
-                                            text2,
+                                            bundleUrl,
                                             " hash128",
-                                            assetBundleHash2
+                                            assetBundleHash
                                         }));
-                                        this._inChachingWWWList.Add(WWW.LoadFromCacheOrDownload(text2, assetBundleHash2));
+                                        this._inChachingWWWList.Add(WWW.LoadFromCacheOrDownload(bundleUrl, assetBundleHash));
                                         break;
                                     }
                                 }
@@ -836,12 +832,12 @@ public sealed class WVerifyCacheState : WGameState
             while (enumerator.MoveNext())
             {
                 KeyValuePair<EResourcesProject, string> current = enumerator.Current;
-                string text = ClientConfig.PACK_ASSET_ROOT_PATH + current.Value;
-                if (text.Contains("http"))
+                string url = ClientConfig.PACK_ASSET_ROOT_PATH + current.Value;
+                if (url.Contains("http"))
                 {
-                    text = Uri.EscapeUriString(text);
+                    url = Uri.EscapeUriString(url);
                 }
-                var www = new WWW(text);
+                var www = new WWW(url);
                 Debug.Log("加载内嵌资源包资源包版本信息,url " + www.url);
                 this._inChachingWWWList.Add(www);
                 // The request instance itself is the key. Completion handlers look up the project
@@ -871,15 +867,15 @@ public sealed class WVerifyCacheState : WGameState
             while (enumerator.MoveNext())
             {
                 KeyValuePair<EResourcesProject, string> current = enumerator.Current;
-                string text = ClientConfig.PACK_ASSET_ROOT_PATH + current.Value;
-                if (text.Contains("http"))
+                string url = ClientConfig.PACK_ASSET_ROOT_PATH + current.Value;
+                if (url.Contains("http"))
                 {
-                    text = Uri.EscapeUriString(text);
+                    url = Uri.EscapeUriString(url);
                 }
                 // The pack manifests go through LoadFromCacheOrDownload with the counter just
                 // incremented, so the manifest held in the cache is always the most recently read
                 // one.
-                var www = WWW.LoadFromCacheOrDownload(text, this._pre_manifest_version_code);
+                var www = WWW.LoadFromCacheOrDownload(url, this._pre_manifest_version_code);
                 Debug.Log(string.Concat(new object[]
                 {
                     "加载内嵌资源配置,url ",
@@ -922,12 +918,12 @@ public sealed class WVerifyCacheState : WGameState
                     // Remote requests are built from the same per-project paths as the pack ones,
                     // swapping only the root. So an asset root that contains "http" gets
                     // URI-escaped, while local file paths are passed through unchanged.
-                    string text = ClientConfig.REOMTE_ASSET_ROOT_PATH + current.Value;
-                    if (text.Contains("http"))
+                    string url = ClientConfig.REMOTE_ASSET_ROOT_PATH + current.Value;
+                    if (url.Contains("http"))
                     {
-                        text = Uri.EscapeUriString(text);
+                        url = Uri.EscapeUriString(url);
                     }
-                    var www = new WWW(text);
+                    var www = new WWW(url);
                     Debug.Log("开始加载远程资源版本信息,url " + www.url);
                     this._inChachingWWWList.Add(www);
                     this._remoteWWW2ProjectDict.Add(www, current.Key);
@@ -966,12 +962,12 @@ public sealed class WVerifyCacheState : WGameState
             while (enumerator.MoveNext())
             {
                 KeyValuePair<EResourcesProject, string> current = enumerator.Current;
-                string text = ClientConfig.REOMTE_ASSET_ROOT_PATH + current.Value;
-                if (text.Contains("http"))
+                string url = ClientConfig.REMOTE_ASSET_ROOT_PATH + current.Value;
+                if (url.Contains("http"))
                 {
-                    text = Uri.EscapeUriString(text);
+                    url = Uri.EscapeUriString(url);
                 }
-                var www = WWW.LoadFromCacheOrDownload(text, this._pre_manifest_version_code);
+                var www = WWW.LoadFromCacheOrDownload(url, this._pre_manifest_version_code);
                 Debug.Log(string.Concat(new object[]
                 {
                     "加载服务器资源配置,url ",

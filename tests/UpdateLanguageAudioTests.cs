@@ -233,10 +233,10 @@ public class UpdateLanguageAudioTests {
             Assert.True(GameHost.RunUntil(() => Playing("bgm") != null, 1));
             AudioSource bgm = Playing("bgm");
             Assert.Equal(0.8f, bgm.volume, 3);
-            audio.golbalVolume = 0.5f;
+            audio.globalVolume = 0.5f;
             Player.Step();
             Assert.Equal(0.4f, bgm.volume, 3);
-            audio.golbalVolume = 1;
+            audio.globalVolume = 1;
             TestGame.Click("button_sound");
             Assert.Equal(0f, bgm.volume);
             TestGame.Click("button_sound");

@@ -14,39 +14,39 @@ namespace FenvaNix
 		{
 			// The weights 0.1 + 0.3 + 0.4 + 0.2 add up to 1.0, the share of total progress for
 			// each step. Manifests load first because the shader and data steps read them.
-			base.AddLoader(new WBatchLoader(0.1f, new Action(this.LoadAllMainfest), false));
+			base.AddLoader(new WBatchLoader(0.1f, new Action(this.LoadAllManifest), false));
 			base.AddLoader(new WBatchLoader(0.3f, new Action(this.LoadAllShader), false));
 			base.AddLoader(new WBatchLoader(0.4f, new Action(this.LoadAllStaticData), false));
 			base.AddLoader(new WBatchLoader(0.2f, new Action(this.LoadOthers), false));
 			return base.Enter(args);
 		}
 
-		private void LoadAllMainfest()
+		private void LoadAllManifest()
 		{
 			WEntry.instance.GetLogic<WMainfestPool>().PreLoadAllManifest();
 		}
 
 		private void LoadAllShader()
 		{
-			string text = ".shader.bundle";
+			string shaderBundleSuffix = WDefine.SHADER_SUFFIX + WDefine.BUNDLE_SUFFIX;
 			// Copies the keys into a list before the loop.
-			List<EResourcesProject> list = WTools.ToDynList<EResourcesProject>(WEntry.instance.GetLogic<WMainfestPool>().project2manifest.Keys);
-            foreach (EResourcesProject eresourcesProject in list)
+			List<EResourcesProject> projects = WTools.ToDynList<EResourcesProject>(WEntry.instance.GetLogic<WMainfestPool>().project2manifest.Keys);
+            foreach (EResourcesProject project in projects)
 			{
-				AssetBundleManifest value;
-                if (WEntry.instance.GetLogic<WMainfestPool>().project2manifest.TryGetValue(eresourcesProject, out value) && value != null)
+				AssetBundleManifest manifest;
+                if (WEntry.instance.GetLogic<WMainfestPool>().project2manifest.TryGetValue(project, out manifest) && manifest != null)
 				{
-					string[] array2;
-                    if (WEntry.instance.GetLogic<WMainfestPool>().manifest2allbundlenames.TryGetValue(value, out array2))
+					string[] bundleNames;
+                    if (WEntry.instance.GetLogic<WMainfestPool>().manifest2allbundlenames.TryGetValue(manifest, out bundleNames))
 					{
-						for (int j = 0; j < array2.Length; j++)
+						for (int j = 0; j < bundleNames.Length; j++)
 						{
-							string text2 = WTools.GetAssetPathPrefix(eresourcesProject) + "/" + array2[j];
+							string bundlePath = WTools.GetAssetPathPrefix(project) + "/" + bundleNames[j];
 							// Only bundles whose names end in ".shader.bundle" go to the shader
 							// pool.
-							if (array2[j].EndsWith(text))
+							if (bundleNames[j].EndsWith(shaderBundleSuffix))
 							{
-								WEntry.instance.GetLogic<WShaderPool>().GetObjectNoSync(text2, null, new object[0]);
+								WEntry.instance.GetLogic<WShaderPool>().GetObjectNoSync(bundlePath, null, new object[0]);
 							}
 						}
 					}
@@ -58,18 +58,18 @@ namespace FenvaNix
 		{
 			// EndsWith and Contains are case-sensitive, so the path is lowercased to match the
 			// bundle names.
-			string text = "Assets/WXlsxAssets".ToLower();
-			string text2 = ".asset.bundle";
+			string sheetDataFolder = WDefine.sheet_data_root.ToLower();
+			string bundleSuffix = ".asset.bundle";
 			// The indexer throws if there is no Resources manifest, so no null check is reached in
 			// that case.
 			AssetBundleManifest assetBundleManifest = WEntry.instance.GetLogic<WMainfestPool>().project2manifest[EResourcesProject.Resources];
 			if (assetBundleManifest != null)
 			{
-				foreach (string text3 in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[assetBundleManifest])
+				foreach (string bundleName in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[assetBundleManifest])
 				{
-					if (text3.Contains(text) && text3.EndsWith(text2))
+					if (bundleName.Contains(sheetDataFolder) && bundleName.EndsWith(bundleSuffix))
 					{
-						WEntry.instance.GetLogic<WSheetDataPool>().GetObjectNoSync(WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + text3, null, new object[0]);
+						WEntry.instance.GetLogic<WSheetDataPool>().GetObjectNoSync(WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + bundleName, null, new object[0]);
 					}
 				}
 			}
