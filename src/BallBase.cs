@@ -20,7 +20,7 @@ public class BallBase : CBallEntity
     public Queue<Vector3> MovPath = new Queue<Vector3>();
     /// <summary>
     /// Deferred calls recorded while loadGameobject is null, replayed one every 0.1 s by
-    /// BeginExcuteActionQueue.
+    /// BeginExecuteActionQueue.
     /// </summary>
     private Queue<Action> _initGameobjectActionQueue = new Queue<Action>();
     private Color _ballColor;
@@ -28,7 +28,7 @@ public class BallBase : CBallEntity
     private Rigidbody2D _rigidBody2D;
     private Collision2DDivertor _collision2DDivertor;
     private bool _bIsPutting = false;
-    private float _orignalColliderRadius;
+    private float _originalColliderRadius;
     private Vector2 _originalSpriteSize;
 
     private Transform _loadGoTransform;
@@ -86,13 +86,13 @@ public class BallBase : CBallEntity
         // A negative moveTime picks the default step time; the recursive call passes none, so
         // every later step uses that default too.
         if(moveTime < 0)
-            moveTime = bIsShootState ?  0.1f : 0.09f;
+            moveTime = bIsShootState ?  MyDefine.MoveNextInterval : MyDefine.BallMovTimeInChannel;
         if (MovPath.Count == 0) return;
         var target = MovPath.Dequeue();
         //开始拼接
         if (Mathf.Approximately(target.x, -0.02f))
         {
-            moveTime = 0.2f;
+            moveTime = MyDefine.BallMovToFirstChannelTime;
         }
         loadGameobject.transform.DOMove(target, moveTime).SetEase(Ease.Linear).OnComplete(()=>
         {
@@ -174,13 +174,13 @@ public class BallBase : CBallEntity
 
         if (!enable)
         {
-            _circleCollider2D.radius = _orignalColliderRadius;
+            _circleCollider2D.radius = _originalColliderRadius;
             return;
         }
 
         // Grows the radius to 1.5 times over 0.5 s; a radius of 0.2 ends at 0.3. The collider is
         // checked in case it was cleared mid-tween.
-        DOVirtual.Float(_orignalColliderRadius, _orignalColliderRadius * 1.5f, 0.5f, delegate(float value)
+        DOVirtual.Float(_originalColliderRadius, _originalColliderRadius * 1.5f, 0.5f, delegate(float value)
         {
             if (_circleCollider2D != null)
             {
@@ -205,10 +205,10 @@ public class BallBase : CBallEntity
         {
             case MyEnum.BallState.Channel_Static:
                 LargenBallCollider(true);
-                SetLayer(11);
+                SetLayer(MyDefine.LayerLeftAreaBall);
                 break;
             case MyEnum.BallState.Dynamic:
-                SetLayer(15);
+                SetLayer(MyDefine.LayerMiddleAreaBall);
                 RigidBody2D.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
                 LargenBallCollider(false);
                 break;
@@ -243,7 +243,7 @@ public class BallBase : CBallEntity
             if (RigidBody2D != null)
             {
                 RigidBody2D.mass = 0.01f;
-                RigidBody2D.gravityScale = 1.5f;
+                RigidBody2D.gravityScale = MyDefine.GravityOutChannel;
                 RigidBody2D.drag = 0f;
                 RigidBody2D.angularDrag = 0f;
                 RigidBody2D.simulated = true;
@@ -265,14 +265,14 @@ public class BallBase : CBallEntity
             
             CurSpriteRenderer.sprite = _curSprite;
             SetSpriteColor(_curScene.GetColorByBallLevel(CurBallLevel));
-            SetLayer(17);
+            SetLayer(MyDefine.LayerTopAreaBall);
         }
 
         // The collider is cast to CircleCollider2D; a different collider type would throw here.
         if (collider2D != null)
         {
             _circleCollider2D = (CircleCollider2D)collider2D;
-            _orignalColliderRadius = _circleCollider2D.radius;
+            _originalColliderRadius = _circleCollider2D.radius;
             // Reuses an existing divertor so a reused object does not gain a second component.
             if ((_collision2DDivertor = collider2D.gameObject.GetComponent<Collision2DDivertor>()) == null)
             {
@@ -282,7 +282,7 @@ public class BallBase : CBallEntity
         }
 
         _originalSpriteSize = CurSpriteRenderer.size;
-        BeginExcuteActionQueue();
+        BeginExecuteActionQueue();
     }
 
     #region TimeLine
@@ -291,15 +291,13 @@ public class BallBase : CBallEntity
     /// Runs one queued call, then schedules the next after 0.1 s, so queued calls apply in order
     /// and spaced apart.
     /// </summary>
-    private void BeginExcuteActionQueue()
+    private void BeginExecuteActionQueue()
     {
         if (_initGameobjectActionQueue.Count > 0)
         {
             _initGameobjectActionQueue.Dequeue()();
-            var dely = DOVirtual.DelayedCall(0.1f, BeginExcuteActionQueue);
+            DOVirtual.DelayedCall(0.1f, BeginExecuteActionQueue);
         }
-
-        return;
     }
 
     #endregion
@@ -321,7 +319,7 @@ public class BallBase : CBallEntity
             _initGameobjectActionQueue.Enqueue(()=>{Shoot(angle, velocityValue, isExtra);});
             return;
         }
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_BallShoot);
         SetBallState(MyEnum.BallState.Dynamic);
         RigidBody2D.simulated = true;
         CurIndexInChannel = -1;
@@ -343,30 +341,30 @@ public class BallBase : CBallEntity
         base.DoUpdate();
     }
 
-    private void _collision2DDivertor_onCollisionEnter2D(Collision2D obj)
+    private void _collision2DDivertor_onCollisionEnter2D(Collision2D collision)
     {
         //deal with wall or board
-        if (obj.gameObject.layer.Equals(12))
+        if (collision.gameObject.layer.Equals(MyDefine.LayerBoard))
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10001);
-            _curScene.EffectMgr.PlayBallHitBoardEffect(obj.contacts[0].point, _ballColor);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_BallHitBoard);
+            _curScene.EffectMgr.PlayBallHitBoardEffect(collision.contacts[0].point, _ballColor);
             // A small sideways push after hitting the paddle.
             RigidBody2D.AddForce(new Vector2(1, 0));
         }
 
         // Only balls on layer 15 or 16 react to layer 14 and 10 hits.
-        if (transform.gameObject.layer.Equals(15)
-            || transform.gameObject.layer.Equals(16))
+        if (transform.gameObject.layer.Equals(MyDefine.LayerMiddleAreaBall)
+            || transform.gameObject.layer.Equals(MyDefine.LayerRightAreaBall))
         {
-            m_objLayer = obj.gameObject.layer;
-            if (m_objLayer.Equals(14))
+            m_objLayer = collision.gameObject.layer;
+            if (m_objLayer.Equals(MyDefine.LayerObstacle))
             {
                 SetBallSelfRotate(UnityEngine.Random.Range(360, 360 * 4 / 3), 2f);
-                WEntry.instance.GetManager<WAudioManager>().Play(10002);
+                WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_BallHitWall);
             }
-            else if (m_objLayer.Equals(10))
+            else if (m_objLayer.Equals(MyDefine.LayerDownWall))
             {
-                    WEntry.instance.GetManager<WAudioManager>().Play(10002);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_BallHitWall);
                     OnBallDead();
             }
         }
@@ -385,7 +383,6 @@ public class BallBase : CBallEntity
         BIsExtra = false;
         BNeedShootImmediately = false;
         CurIndexInChannel = -1;
-        BIsDoubledSize = false;
         MovPath.Clear();
         _initGameobjectActionQueue.Clear();
         if (LoadGoTransform != null)
@@ -435,7 +432,7 @@ public class BallBase : CBallEntity
         }
         if (_circleCollider2D != null)
         {
-            _circleCollider2D.radius = _orignalColliderRadius;
+            _circleCollider2D.radius = _originalColliderRadius;
             _circleCollider2D = null;
         }
         

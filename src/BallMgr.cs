@@ -51,7 +51,7 @@ public class BallMgr {
 	/// <summary>
 	/// Slot 18 holds the next ball to shoot, and null marks an empty slot.
 	/// </summary>
-	private BallBase[] _channelIndex_Ball_Array = new BallBase[19];
+	private BallBase[] _channelIndex_Ball_Array = new BallBase[MyDefine.ChannelMaxBallCount];
 
 	private BallBase _curToShootBall;
 
@@ -145,7 +145,7 @@ public class BallMgr {
 
             #region
             deadBall.ShowTrailRender(false);
-			if (_deadBallList.Count > 80) {
+			if (_deadBallList.Count > MyDefine.MaxDeadBallCount) {
 				// The integer Random.Range excludes its upper bound, so the ball just added at the
 				// end is never the one destroyed. This keeps at most 80 dead balls.
 				BallBase toKillBall = _deadBallList[Random.Range(0, _deadBallList.Count - 1)];
@@ -234,7 +234,7 @@ public class BallMgr {
 				toShootCount -= 1;
 			}
 
-			DOVirtual.DelayedCall(0.15f, () => {
+			DOVirtual.DelayedCall(MyDefine.OneTimeShootInterval, () => {
 				ShootBallOneByOne (shootAngle, toShootCount,shootVelocity);
 			});
 		} else {
@@ -274,7 +274,7 @@ public class BallMgr {
             _channelIndex_Ball_Array[curBallCurIndex + 1] = curBall;
             curBall.CurIndexInChannel = curBallCurIndex + 1;
             curBall.MovPath.Enqueue(_ballEnterChannelPath[curBallCurIndex + 1]);
-            curBall.DoMovPath(true, curToDetectBallIndex == 17 ? 0.1f : -1);
+            curBall.DoMovPath(true, curToDetectBallIndex == 17 ? MyDefine.LastBallMoveNextInterval : -1);
             MoveNext(curToDetectBallIndex - 1);
 
 
@@ -313,7 +313,7 @@ public class BallMgr {
 		_channelIndex_Ball_Array [toPutIndex] = ball;
 		ball.CurIndexInChannel = toPutIndex;
 
-		ball.DoMovPath (false , isShootState ? 0.1f : 0.09f);
+		ball.DoMovPath (false , isShootState ? MyDefine.MoveNextInterval : MyDefine.BallMovTimeInChannel);
 
 		return true;
 	}
@@ -326,7 +326,7 @@ public class BallMgr {
 
 		for (int i = 0 ; i < _channelIndex_Ball_Array.Length ; i ++) {
 
-			if (_channelIndex_Ball_Array[i] != null && _channelIndex_Ball_Array[i].BIsPutting == false) {
+			if (_channelIndex_Ball_Array[i] != null && !_channelIndex_Ball_Array[i].BIsPutting) {
 				count ++;
 			}
 		}

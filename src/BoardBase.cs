@@ -25,12 +25,12 @@ public class BoardBase : CBallEntity
     
     private float _resultMovTargetPosX;
     
-    private Vector2 _orignalSpriteSize = new Vector2(1.2f, 0.2f);
+    private Vector2 _originalSpriteSize = new Vector2(1.2f, 0.2f);
     
     /// <summary>
     /// Per-step blend weight; at a fixed step of 0.02 s it is 1.2.
     /// </summary>
-    private readonly float _dragDeltaDis = Time.fixedDeltaTime * 60f;
+    private readonly float _dragFollowWeight = Time.fixedDeltaTime * MyDefine.BoardMovSpeed;
     private float _originalPosY;
     private float _curPercent = 1f;
 
@@ -44,7 +44,7 @@ public class BoardBase : CBallEntity
         _boardRowData =
             WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BoardSheetData>(string.Empty).GetRowData(key);
         _curScene = curscene;
-        transform.gameObject.layer = 12;
+        transform.gameObject.layer = MyDefine.LayerBoard;
         if (_boardRowData != null)
         {
             LoadGameObject(_boardRowData.resPath);
@@ -57,11 +57,11 @@ public class BoardBase : CBallEntity
         base.InitGameObject();
         if (loadGameobject != null)
         {
-            CurSpriteRenderer.size = _orignalSpriteSize; 
+            CurSpriteRenderer.size = _originalSpriteSize; 
             if (collider2D != null)
             {
                 _curBoxCollider2D = (BoxCollider2D) collider2D;
-                _curBoxCollider2D.size = _orignalSpriteSize;
+                _curBoxCollider2D.size = _originalSpriteSize;
 
                 if ((_collision2DDivertor = collider2D.gameObject.GetComponent<Collision2DDivertor>()) == null)
                 {
@@ -173,9 +173,9 @@ public class BoardBase : CBallEntity
                 return;
             }
 
-            // Blends target and current x by _dragDeltaDis; with weight 1.2, target 2 and current
+            // Blends target and current x by _dragFollowWeight; with weight 1.2, target 2 and current
             // 1 gives 2.2.
-            resultPosX = _resultMovTargetPosX * _dragDeltaDis + (1f - _dragDeltaDis) * SelfPos.x;
+            resultPosX = _resultMovTargetPosX * _dragFollowWeight + (1f - _dragFollowWeight) * SelfPos.x;
             // Clamps so the paddle's half width stays inside the limits.
             if (resultPosX + CurSpriteRenderer.size.x / 2f >= MyDefine.BoardDragLimitVec.y)
             {
@@ -195,10 +195,9 @@ public class BoardBase : CBallEntity
     public void ResetBoard(float percent)
     {
         _curPercent = percent;
-        SpriteRenderer curSpriteRenderer = CurSpriteRenderer;
-        Vector2 value = _orignalSpriteSize * _curPercent;
-        _curBoxCollider2D.size = value;
-        curSpriteRenderer.size = value;
+        Vector2 size = _originalSpriteSize * _curPercent;
+        _curBoxCollider2D.size = size;
+        CurSpriteRenderer.size = size;
     }
     /// <summary>
     /// Percent here is 0–100; only the width shrinks over 1 s, and _curPercent updates when the
@@ -206,7 +205,7 @@ public class BoardBase : CBallEntity
     /// </summary>
     public void ShortenBoard(float percent)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10012);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_Board_Short);
         DOVirtual.Float(_curPercent, percent / 100, 1f, delegate(float value)
         {
             if (CurSpriteRenderer == null)
@@ -214,10 +213,9 @@ public class BoardBase : CBallEntity
                 return;
             }
 
-            SpriteRenderer curSpriteRenderer = CurSpriteRenderer;
-            Vector2 value2 = new Vector2(_orignalSpriteSize.x * value, _orignalSpriteSize.y);
-            _curBoxCollider2D.size = value2;
-            curSpriteRenderer.size = value2;
+            Vector2 size = new Vector2(_originalSpriteSize.x * value, _originalSpriteSize.y);
+            _curBoxCollider2D.size = size;
+            CurSpriteRenderer.size = size;
         }).SetEase(Ease.Linear).OnComplete(delegate
         {
             _curPercent = percent / 100;
@@ -233,10 +231,6 @@ public class BoardBase : CBallEntity
     public override void DoUpdate()
     {
         base.DoUpdate();
-        if (Input.anyKey)
-        {   
-            
-        }
     }
 
     private void _collision2DDivertor_onCollisionStay2D(Collision2D obj)

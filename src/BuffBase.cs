@@ -33,7 +33,6 @@ public class BuffBase : CBallEntity
             Debug.LogError("_buffRowData is null");
             return;
         }
-        _curScene = curScene;
         MinContinusTime = _buffRowData.minContinousTime;
         MaxContinusTime = _buffRowData.maxContinousTime;
         // Maps sheet buff type numbers to BuffType; 6 and unknown numbers leave the default.
@@ -81,12 +80,12 @@ public class BuffBase : CBallEntity
                 CurBuffType = MyEnum.BuffType.EnterTop;
                 break;
             case 15:
-                CurBuffType = CurBuffType = MyEnum.BuffType.WaitForEnterChannel;
+                CurBuffType = MyEnum.BuffType.WaitForEnterChannel;
                 break;
         }
 
         
-        transform.gameObject.layer = 13;
+        transform.gameObject.layer = MyDefine.LayerBuff;
     }
 
     public MyEnum.BuffType CurBuffType
@@ -217,10 +216,10 @@ public class BuffBase : CBallEntity
     public void onTriggerEnter2D(Collider2D collider)
     {
         // Layers 11, 15, 16 and 17 are the layers BallBase gives a ball in its various states.
-        if (collider.gameObject.layer.Equals(11)
-            || collider.gameObject.layer.Equals(15)
-            || collider.gameObject.layer.Equals(16)
-            || collider.gameObject.layer.Equals(17))
+        if (collider.gameObject.layer.Equals(MyDefine.LayerLeftAreaBall)
+            || collider.gameObject.layer.Equals(MyDefine.LayerMiddleAreaBall)
+            || collider.gameObject.layer.Equals(MyDefine.LayerRightAreaBall)
+            || collider.gameObject.layer.Equals(MyDefine.LayerTopAreaBall))
         {
             _curScene.OnEnterBuff(this, collider.gameObject);
         }

@@ -37,21 +37,21 @@ public class BuffMgr {
 
         _buffSheetData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BuffSheetData>();
 
-        _propBuffDic.Add(BuffType.AddScore, (int)_buffSheetData.GetRowData(10002).existProbability);
-        _propBuffDic.Add(BuffType.AddGold, (int)_buffSheetData.GetRowData(10004).existProbability);
-        _propBuffDic.Add(BuffType.BiggerSize, (int)_buffSheetData.GetRowData(10003).existProbability);
-        _propBuffDic.Add(BuffType.ExtraBall, (int)_buffSheetData.GetRowData(10005).existProbability);
+        _propBuffDic.Add(BuffType.AddScore, (int)_buffSheetData.GetRowData((int)BuffType.AddScore).existProbability);
+        _propBuffDic.Add(BuffType.AddGold, (int)_buffSheetData.GetRowData((int)BuffType.AddGold).existProbability);
+        _propBuffDic.Add(BuffType.BiggerSize, (int)_buffSheetData.GetRowData((int)BuffType.BiggerSize).existProbability);
+        _propBuffDic.Add(BuffType.ExtraBall, (int)_buffSheetData.GetRowData((int)BuffType.ExtraBall).existProbability);
     }
 
-    public void SpawnEnviromentBuff() {
+    public void SpawnEnvironmentBuff() {
         #region calculate score
         Vector2 calculateScorePos = new Vector2(2.65f, -2.93f);
         SpawnBuff(BuffType.CalculateScore, calculateScorePos, 4f*Vector3.one, Vector3.zero);
         #endregion
 
         #region force 向上
-        Vector2 forceUpFistPos = new Vector2(3.27f, -2.48f);
-        SpawnBuff(BuffType.ForceUp, forceUpFistPos, new Vector2(4.35f, 1f), new Vector3(0f, 0f, -28f));
+        Vector2 forceUpFirstPos = new Vector2(3.27f, -2.48f);
+        SpawnBuff(BuffType.ForceUp, forceUpFirstPos, new Vector2(4.35f, 1f), new Vector3(0f, 0f, -28f));
 
         SpawnBuff(BuffType.ForceUp, new Vector2(3.27f, 2.27f), new Vector2(3f, 1), Vector3.zero);
         SpawnBuff(BuffType.ForceUp, new Vector2(3.27f, 3.6f), new Vector2(3f, 1), Vector3.zero);
@@ -172,7 +172,7 @@ public class BuffMgr {
         int randomValue = Random.Range(0, 100);
         int totalValue = 0;
 
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_BuffAppear);
 
         foreach(KeyValuePair<BuffType, int> kv in _propBuffDic){
             totalValue += kv.Value;

@@ -32,7 +32,7 @@ public class CBallEntry : WEntry {
         FenvaNix.SceneManager sceneManager = GetManager<FenvaNix.SceneManager>();
         StandardGameScene scene = sceneManager != null ? sceneManager.currentScene as StandardGameScene : null;
         if (scene != null) {
-            scene.OnApplicationFoucus(focus);
+            scene.OnApplicationFocus(focus);
         }
     }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using FenvaNix;
 
 /// <summary>
 /// Collects balls that touch the channel door, in order of arrival, so they can enter the channel
@@ -31,7 +32,7 @@ public class ChannelDoorMgr {
 
     private void _collision2DDivertor_onCollisionEnter2D(Collision2D obj) {
         // Only objects on these layers are queued.
-        if (obj.gameObject.layer.Equals(17) || obj.gameObject.layer.Equals(11) || obj.gameObject.layer.Equals(15) || obj.gameObject.layer.Equals(16)) {
+        if (obj.gameObject.layer.Equals(MyDefine.LayerTopAreaBall) || obj.gameObject.layer.Equals(MyDefine.LayerLeftAreaBall) || obj.gameObject.layer.Equals(MyDefine.LayerMiddleAreaBall) || obj.gameObject.layer.Equals(MyDefine.LayerRightAreaBall)) {
             // Each ball is queued once, even if it hits the door several times while it waits.
             if (!WaitForEnterChannelBallQueue.Contains(obj.gameObject)) {
                 WaitForEnterChannelBallQueue.Enqueue(obj.gameObject);

@@ -158,7 +158,7 @@ public class GameRuleMgr {
             // 一次发射球个数的概率
             string[] shootRuleString = dataRow.shootRule.Split('$') ;
             // 发射间隔
-            string[] shootIntevalRange = dataRow.shootInteval.Split('~');
+            string[] shootIntervalRange = dataRow.shootInteval.Split('~');
 
 
             #region parse dataRow	
@@ -180,43 +180,43 @@ public class GameRuleMgr {
 
             // Each speed entry is "speed~weight", with three entries joined by '$'.
             int minSpeed = int.Parse(shootSpeedStringRange[0].Split('~')[0]);
-            int middleSpeed = int.Parse(shootSpeedStringRange[1].Split('~')[0]); ;
-            int maxSpeed = int.Parse(shootSpeedStringRange[2].Split('~')[0]); ;
+            int middleSpeed = int.Parse(shootSpeedStringRange[1].Split('~')[0]);
+            int maxSpeed = int.Parse(shootSpeedStringRange[2].Split('~')[0]);
             
-            int minSpeedProbability = int.Parse(shootSpeedStringRange[0].Split('~')[1]); ;
-            int middleSpeedProbability = int.Parse(shootSpeedStringRange[1].Split('~')[1]); ;
-            int maxSpeedProbability = int.Parse(shootSpeedStringRange[2].Split('~')[1]); ;
+            int minSpeedProbability = int.Parse(shootSpeedStringRange[0].Split('~')[1]);
+            int middleSpeedProbability = int.Parse(shootSpeedStringRange[1].Split('~')[1]);
+            int maxSpeedProbability = int.Parse(shootSpeedStringRange[2].Split('~')[1]);
 
             // Each angle entry is "start~end~weight". Only the first entry's start is read; the
             // next bands start where the previous one ends.
             int shootAngleRange6MinAngle = int.Parse(shootRange6[0].Split('~')[0]);
-            int shootAngleRange6MinAngle2 = int.Parse(shootRange6[0].Split('~')[1]);
-            int shootAngleRange6MinAngle3 = int.Parse(shootRange6[1].Split('~')[1]);
-            int shootAngleRange6MinAngle4 = int.Parse(shootRange6[2].Split('~')[1]);
+            int shootAngleRange6MiddleAngle = int.Parse(shootRange6[0].Split('~')[1]);
+            int shootAngleRange6MiddleAngle2 = int.Parse(shootRange6[1].Split('~')[1]);
+            int shootAngleRange6MaxAngle = int.Parse(shootRange6[2].Split('~')[1]);
             int shootAngleRange6MinAngleProbability = int.Parse(shootRange6[0].Split('~')[2]);
-            int shootAngleRange6MinAngleProbability2 = int.Parse(shootRange6[1].Split('~')[2]);
-            int shootAngleRange6MinAngleProbability3 = int.Parse(shootRange6[2].Split('~')[2]);
+            int shootAngleRange6MiddleAngleProbability = int.Parse(shootRange6[1].Split('~')[2]);
+            int shootAngleRange6MaxAngleProbability = int.Parse(shootRange6[2].Split('~')[2]);
 
             int shootAngleRange7MinAngle = int.Parse(shootRange7[0].Split('~')[0]);
-            int shootAngleRange7MinAngle2 = int.Parse(shootRange7[0].Split('~')[1]);
-            int shootAngleRange7MinAngle3 = int.Parse(shootRange7[1].Split('~')[1]);
-            int shootAngleRange7MinAngle4 = int.Parse(shootRange7[2].Split('~')[1]);
+            int shootAngleRange7MiddleAngle = int.Parse(shootRange7[0].Split('~')[1]);
+            int shootAngleRange7MiddleAngle2 = int.Parse(shootRange7[1].Split('~')[1]);
+            int shootAngleRange7MaxAngle = int.Parse(shootRange7[2].Split('~')[1]);
             int shootAngleRange7MinAngleProbability = int.Parse(shootRange7[0].Split('~')[2]);
-            int shootAngleRange7MinAngleProbability2 = int.Parse(shootRange7[1].Split('~')[2]);
-            int shootAngleRange7MinAngleProbability3 = int.Parse(shootRange7[2].Split('~')[2]);
+            int shootAngleRange7MiddleAngleProbability = int.Parse(shootRange7[1].Split('~')[2]);
+            int shootAngleRange7MaxAngleProbability = int.Parse(shootRange7[2].Split('~')[2]);
 
             int shootAngleRange8MinAngle = int.Parse(shootRange8[0].Split('~')[0]);
-            int shootAngleRange8MinAngle2 = int.Parse(shootRange8[0].Split('~')[1]);
-            int shootAngleRange8MinAngle3 = int.Parse(shootRange8[1].Split('~')[1]);
-            int shootAngleRange8MinAngle4 = int.Parse(shootRange8[2].Split('~')[1]);
+            int shootAngleRange8MiddleAngle = int.Parse(shootRange8[0].Split('~')[1]);
+            int shootAngleRange8MiddleAngle2 = int.Parse(shootRange8[1].Split('~')[1]);
+            int shootAngleRange8MaxAngle = int.Parse(shootRange8[2].Split('~')[1]);
             int shootAngleRange8MinAngleProbability = int.Parse(shootRange8[0].Split('~')[2]);
-            int shootAngleRange8MinAngleProbability2 = int.Parse(shootRange8[1].Split('~')[2]);
-            int shootAngleRange8MinAngleProbability3 = int.Parse(shootRange8[2].Split('~')[2]);
+            int shootAngleRange8MiddleAngleProbability = int.Parse(shootRange8[1].Split('~')[2]);
+            int shootAngleRange8MaxAngleProbability = int.Parse(shootRange8[2].Split('~')[2]);
 
             shootRuleData = new ShootRuleData(minSpeed,middleSpeed,maxSpeed,minSpeedProbability,middleSpeedProbability,maxSpeedProbability,
-             new ShootRangeData(shootAngleRange6MinAngle, shootAngleRange6MinAngle2, shootAngleRange6MinAngle3, shootAngleRange6MinAngle4, shootAngleRange6MinAngleProbability, shootAngleRange6MinAngleProbability2, shootAngleRange6MinAngleProbability3),
-             new ShootRangeData(shootAngleRange7MinAngle, shootAngleRange7MinAngle2, shootAngleRange7MinAngle3, shootAngleRange7MinAngle4, shootAngleRange7MinAngleProbability, shootAngleRange7MinAngleProbability2, shootAngleRange7MinAngleProbability3),
-             new ShootRangeData(shootAngleRange8MinAngle, shootAngleRange8MinAngle2, shootAngleRange8MinAngle3, shootAngleRange8MinAngle4, shootAngleRange8MinAngleProbability, shootAngleRange8MinAngleProbability2, shootAngleRange8MinAngleProbability3)
+             new ShootRangeData(shootAngleRange6MinAngle, shootAngleRange6MiddleAngle, shootAngleRange6MiddleAngle2, shootAngleRange6MaxAngle, shootAngleRange6MinAngleProbability, shootAngleRange6MiddleAngleProbability, shootAngleRange6MaxAngleProbability),
+             new ShootRangeData(shootAngleRange7MinAngle, shootAngleRange7MiddleAngle, shootAngleRange7MiddleAngle2, shootAngleRange7MaxAngle, shootAngleRange7MinAngleProbability, shootAngleRange7MiddleAngleProbability, shootAngleRange7MaxAngleProbability),
+             new ShootRangeData(shootAngleRange8MinAngle, shootAngleRange8MiddleAngle, shootAngleRange8MiddleAngle2, shootAngleRange8MaxAngle, shootAngleRange8MinAngleProbability, shootAngleRange8MiddleAngleProbability, shootAngleRange8MaxAngleProbability)
              );
 
             // 几个球的概率
@@ -228,8 +228,8 @@ public class GameRuleMgr {
                                                 };
 
             // 发射间隔
-            int minShootInterval = int.Parse(shootIntevalRange[0]);
-            int maxShootInterval = int.Parse(shootIntevalRange[1]);
+            int minShootInterval = int.Parse(shootIntervalRange[0]);
+            int maxShootInterval = int.Parse(shootIntervalRange[1]);
 
             #endregion
 

@@ -39,7 +39,7 @@ public class StandardGameScene : CBallScene
     /// <summary>
     /// Horizontal speed given to a ball by a ForceDown buff; the vertical part is fixed at 4.
     /// </summary>
-    private const float FORCE_LAUNCH_LIMIT = 10;
+    private const float FORCE_DOWN_SPEED_X = 10;
     private BallBase _toGetBallbase;
     private List<BallBase> _waitForEnterChannelBallList = new List<BallBase>();
     private GameObject _lastStopMovGo;
@@ -54,9 +54,9 @@ public class StandardGameScene : CBallScene
     
     public override bool Enter(WSceneLoader loader)
     {
-        bool b = base.Enter(loader);
+        bool entered = base.Enter(loader);
 
-        if (b)
+        if (entered)
         {
             // Must run before any colour lookup; the managers created below may show balls whose
             // colour comes from this table.
@@ -112,7 +112,7 @@ public class StandardGameScene : CBallScene
             WEntry.instance.GetManager<WAudioManager>().Play((int)MMyAudioManager.AudioType.BGM_MainUI);
         }
 
-        return b;
+        return entered;
     }
 
     /// <summary>
@@ -169,11 +169,11 @@ public class StandardGameScene : CBallScene
         WEntry.instance.GetManager<WAudioManager>().Stop((int)MMyAudioManager.AudioType.BGM_MainUI);
         _worldObstacle.SetActive(true);
         _preventFall.SetActive(true);
-        _buffMgr.SpawnEnviromentBuff();
+        _buffMgr.SpawnEnvironmentBuff();
         // Board id 10001 at y = -2.17, with 50 starting balls of level 1. The preventFall object
         // holds the balls until GameBegin turns it off.
         _boardMgr.CreateBoard(10001, new Vector2(0, -2.17f), _worldCamera);
-        _ballMgr.InitBalls(50, 1);
+        _ballMgr.InitBalls(MyDefine.InitBallCount, 1);
 
         _panelMgr.GamingPanel.OnWorldCreate();
         // Set last: DoUpdate, DoFixedUpdate and the launch and detect callbacks all do nothing
@@ -236,14 +236,14 @@ public class StandardGameScene : CBallScene
             Debug.LogError("获取规则失败");
             return;
         }
-        float shootInterval;
+        float shootVelocity;
         int ballCount = _curRule.GetRandomBallCount();
-        int shootAngle = _curRule.GetRandomShootAngle(out shootInterval);
+        int shootAngle = _curRule.GetRandomShootAngle(out shootVelocity);
 
         // Never asks for more balls than are waiting in the channel. This may be 0.
         ballCount = Mathf.Min(ballCount, _ballMgr.GetCurBallCountInChannel());
 
-        _ballMgr.ShootBallOneByOne(shootAngle, ballCount, shootInterval);
+        _ballMgr.ShootBallOneByOne(shootAngle, ballCount, shootVelocity);
     }
 
     private void ForceLaunch()
@@ -333,7 +333,7 @@ public class StandardGameScene : CBallScene
                 break;
 
             case MyEnum.BuffType.ForceDown:
-                _toGetBallbase.SetBallVelocity(new Vector2(FORCE_LAUNCH_LIMIT, 4));
+                _toGetBallbase.SetBallVelocity(new Vector2(FORCE_DOWN_SPEED_X, 4));
                 break;
             case MyEnum.BuffType.RecoverCollision:
                 _toGetBallbase.SetLayer((int)MyDefine.Layer.BottomBoard);
@@ -526,7 +526,7 @@ public class StandardGameScene : CBallScene
     public void OnReborn()
     {
         PanelMgr.DeadPanel.Close();
-        AddBalls(30, 1);
+        AddBalls(MyDefine.RebornBallCount, 1);
 
         _boardMgr.OnReborn();
     }
@@ -539,7 +539,7 @@ public class StandardGameScene : CBallScene
         {
             MagicSingleton<MagicSdk>.Instance.ShowVideo();
             _enableClickAds = false;
-            AddBalls(10, 2);
+            AddBalls(MyDefine.GameBeginAdBallCount, 2);
 
             DOVirtual.DelayedCall(3, () =>
             {
@@ -678,17 +678,17 @@ public class StandardGameScene : CBallScene
 
     /// <summary>
     /// Feeds queued balls into the channel one at a time, about 0.1 s apart. The flag keeps outside
-    /// calls from starting a second chain; the chain's own calls pass isInerCall to continue. Every
+    /// calls from starting a second chain; the chain's own calls pass isInnerCall to continue. Every
     /// exit path clears the flag, except when a step is scheduled.
     /// </summary>
-    public void StartDetectForBallEnterChannel(bool isShootState, bool isInerCall = false)
+    public void StartDetectForBallEnterChannel(bool isShootState, bool isInnerCall = false)
     {
         if (!_bIsGameCreateCom || BIsGamePause)
         {
             return;
         }
 
-        if (!isInerCall && _bIsInDetectState)
+        if (!isInnerCall && _bIsInDetectState)
         {
             return;
         }
@@ -707,7 +707,7 @@ public class StandardGameScene : CBallScene
                     _waitForEnterChannelBallList.Remove(_toGetBallbase);
                     Debug.Log("put球进入管道成功" + _toGetBallbase.transform.name + "此时queue里剩余球数  " + _waitForEnterChannelBallList.Count);
 
-			        DOVirtual.DelayedCall(isShootState ? 0.1f : 0.09f, () =>
+			        DOVirtual.DelayedCall(isShootState ? MyDefine.MoveNextInterval : MyDefine.BallMovTimeInChannel, () =>
 			        {
 				        StartDetectForBallEnterChannel(isShootState,true);
 			        });
@@ -754,9 +754,9 @@ public class StandardGameScene : CBallScene
     /// <summary>
     /// Losing focus pauses. Getting focus back un-pauses even if the player had paused by hand.
     /// </summary>
-    public void OnApplicationFoucus(bool bIsFoucs)
+    public void OnApplicationFocus(bool hasFocus)
     {
-        GamePause(!bIsFoucs);
+        GamePause(!hasFocus);
     }
 
 

@@ -37,7 +37,7 @@ namespace FenvaNix
         public const int ShootCount = 3;
         public const int GroupShootInterval = 2;
         public const float GravityOutChannel = 1.5f;
-        public const float BoradMovSpeed = 60f;
+        public const float BoardMovSpeed = 60f;
         #endregion
 
         #region buff
@@ -113,7 +113,7 @@ namespace FenvaNix
         public const int Audio_BallBigger = 10009;
         public const int Audio_ButtonClick = 10010;
         public const int Audio_ExtraBall = 10011;
-        public const int Audio_Borad_Short = 10012;
+        public const int Audio_Board_Short = 10012;
         public const int Audio_BallHitMoney = 10013;
         public const int Audio_AddGoldAfterAd = 10014;
         public const int Audio_Unknow = 10015;
