@@ -54,11 +54,10 @@ public class DeadPanel : CBallPanel
     /// </summary>
     public void ShowGameOverCountDown()
     {
-        int maxTime = 10;
-        _curCountDownTween = DOVirtual.Float(maxTime, 0, 10f, value =>
+        _curCountDownTween = DOVirtual.Float(MyDefine.GameOverCountDownTime, 0, MyDefine.GameOverCountDownTime, value =>
         {
             CountDownText.text = ((int)(value + 0.9f)).ToString();
-            CountDownContent.fillAmount = value / 10;
+            CountDownContent.fillAmount = value / MyDefine.GameOverCountDownTime;
         }).SetEase(Ease.Linear).OnComplete(() =>
         {
             Close();
@@ -71,8 +70,7 @@ public class DeadPanel : CBallPanel
         base.UpdateLanguage(currentLanguage);
 
         Text_Dead.text = WTools.GetLanguageText(10201, ClientConfig.LANGUAGE);
-        // The 30 matches the AddBalls(30, 1) in StandardGameScene.OnReborn. Change both together.
-        ContinueTips.text = string.Format(WTools.GetLanguageText(10202, ClientConfig.LANGUAGE), 30);
-        Button_WatchAds_Text.text = "+" + 30 + " Balls";
+        ContinueTips.text = string.Format(WTools.GetLanguageText(10202, ClientConfig.LANGUAGE), MyDefine.RebornBallCount);
+        Button_WatchAds_Text.text = "+" + MyDefine.RebornBallCount + " Balls";
     }
 }

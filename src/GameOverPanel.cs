@@ -57,15 +57,15 @@ public class GameOverPanel : CBallPanel
         _yanhua2.gameObject.SetActive(false);
         _yanhua3.gameObject.SetActive(false);
 
-        _effect_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_sound_on");
-        _effect_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_sound_off");
-        _bgm_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_music_on");
-        _bgm_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_music_off");
+        _effect_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_sound_on);
+        _effect_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_sound_off);
+        _bgm_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_music_on);
+        _bgm_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_music_off);
 
         Button_Replay.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Replay_score");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             // The panel is closed before the scene restarts.
             Close();
             _curScene.ReStart();
@@ -74,33 +74,33 @@ public class GameOverPanel : CBallPanel
         Button_Rate.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Rate_score");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             _curScene.PanelMgr.RatePanel.Open(false);
         });
 
         Button_Home.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Back_score");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             _curScene.BackToHome();
         });
 
         Button_Effect.onClick.AddListener(() =>
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff;
             RefreshAudioState();
         });
         Button_Sound.onClick.AddListener(() =>
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff;
             RefreshAudioState();
         });
         RefreshAudioState();
         // Must come after every lookup above, because queued OnGameOver calls write to these texts
         // and fireworks.
-        BeginExcuteActionQueue();
+        BeginExecuteActionQueue();
     }
 
     /// <summary>
@@ -134,14 +134,14 @@ public class GameOverPanel : CBallPanel
     /// <summary>
     /// 初始化支持
     /// </summary>
-    private void BeginExcuteActionQueue()
+    private void BeginExecuteActionQueue()
     {
         // Runs one queued action per call and schedules the next 0.1 seconds later, so three
         // queued calls finish about 0.2 seconds after the first; an empty queue ends the chain.
         if (_initGameobjectActionQueue.Count > 0)
         {
             _initGameobjectActionQueue.Dequeue()();
-            DOVirtual.DelayedCall(0.1f, BeginExcuteActionQueue);
+            DOVirtual.DelayedCall(0.1f, BeginExecuteActionQueue);
         }
     }
     #endregion
@@ -153,7 +153,7 @@ public class GameOverPanel : CBallPanel
     /// </summary>
     public void OnGameOver(int curScore)
     {
-        if (_init == false)
+        if (!_init)
         {
             _initGameobjectActionQueue.Enqueue(() =>
             {
@@ -167,7 +167,7 @@ public class GameOverPanel : CBallPanel
         // the new value.
         if (curScore > NormalSingleton<PlayerInfoData>.Instance.Player_MaxScore)
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10020);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_Celebrate);
             NormalSingleton<PlayerInfoData>.Instance.Player_MaxScore = curScore;
             Text_CurRecord.color = new Color(1, 0.5f, 0);
             // Fireworks appear one after another at 0.5, 1 and 1.5 seconds; these delayed calls

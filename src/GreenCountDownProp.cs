@@ -20,7 +20,7 @@ public class GreenCountDownProp : WPoolUIComponent
     /// The prefab is positioned from a world point. worldCamera projects it to the screen, then the
     /// point is converted into the canvas's local space.
     /// </summary>
-    public GreenCountDownProp(Transform parent, Vector2 localPosition, Camera worldCamera, Canvas curCanvas) : base("GreenCountDownProp", parent)
+    public GreenCountDownProp(Transform parent, Vector2 worldPosition, Camera worldCamera, Canvas curCanvas) : base("GreenCountDownProp", parent)
 
     {
 
@@ -40,7 +40,7 @@ public class GreenCountDownProp : WPoolUIComponent
 
         Vector2 canvasPos;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         ImgBg.transform.localPosition = canvasPos;
 
@@ -116,9 +116,7 @@ public class GreenCountDownProp : WPoolUIComponent
 
         // The bar drains linearly from full to empty over the given time. A time of 0 makes value
         // / time divide by zero.
-        float curTime = time;
-
-        DOVirtual.Float(curTime, 0, time, (value) =>
+        DOVirtual.Float(time, 0, time, (value) =>
 
         {
 

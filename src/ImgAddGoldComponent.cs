@@ -31,11 +31,11 @@ public class ImgAddGoldComponent : WPoolUIComponent
     /// Start offset in canvas units from the pop-up's centre. The icons then travel 150 more in 1
     /// s.
     /// </summary>
-    const int _deltaInterval = 50;
+    const int _startOffset = 50;
 
  
 
-    public ImgAddGoldComponent(Transform parent, Vector2 localPosition,Camera worldCamera,Canvas curCanvas, int count) : base("Img_addGold", parent)
+    public ImgAddGoldComponent(Transform parent, Vector2 worldPosition,Camera worldCamera,Canvas curCanvas, int count) : base("Img_addGold", parent)
 
     {
 
@@ -55,7 +55,7 @@ public class ImgAddGoldComponent : WPoolUIComponent
 
         Vector2 canvasPos;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         _addGoldBG.localPosition = canvasPos;
 
@@ -87,7 +87,7 @@ public class ImgAddGoldComponent : WPoolUIComponent
 
             _Img_addGoldUp.gameObject.SetActive(true);
 
-            _Img_addGoldUp.rectTransform.localPosition = Vector3.up * _deltaInterval;
+            _Img_addGoldUp.rectTransform.localPosition = Vector3.up * _startOffset;
 
             DOVirtual.Float(1, 0, 1, (alpha) =>
 
@@ -113,13 +113,9 @@ public class ImgAddGoldComponent : WPoolUIComponent
 
             _Img_addGoldRight.gameObject.SetActive(true);
 
-            _Img_addGoldLeft.gameObject.SetActive(true);
+            _Img_addGoldLeft.rectTransform.localPosition = Vector3.left * _startOffset;
 
-            _Img_addGoldLeft.rectTransform.localPosition = Vector3.left * _deltaInterval;
-
-            _Img_addGoldRight.gameObject.SetActive(true);
-
-            _Img_addGoldRight.rectTransform.localPosition = Vector3.right * _deltaInterval;
+            _Img_addGoldRight.rectTransform.localPosition = Vector3.right * _startOffset;
 
             DOVirtual.Float(1, 0, 1, (alpha) =>
 

@@ -28,10 +28,10 @@ public class MainPanel : CBallPanel
     public override void DoStart()
     {
         base.DoStart();
-        _effect_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_sound_on");
-        _effect_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_sound_off");
-        _bgm_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_music_on");
-        _bgm_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, "btn_music_off");
+        _effect_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_sound_on);
+        _effect_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_sound_off);
+        _bgm_on_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_music_on);
+        _bgm_off_Sprite = WEntry.instance.GetLogic<FenvaNix.GameAtlasPool>().GetSprite(FenvaNix.EAtlasType.ui, FenvaNix.MyDefine.btn_music_off);
 
         button_sound = GetComponentInNode<Button>("button_sound");
         button_effect = GetComponentInNode<Button>("button_effect");
@@ -45,21 +45,21 @@ public class MainPanel : CBallPanel
         _curScene = WEntry.instance.GetManager<FenvaNix.SceneManager>().GetLogic<StandardGameScene>();
         button_effect.onClick.AddListener(() =>
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff;
             RefreshAudioState();
         });
         button_sound.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Sound_main");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff;
             RefreshAudioState();
         });
         Button_Balls.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Shop_main");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             // The home panel is closed before the shop opens.
             Close();
             _curScene.PanelMgr.ShopPanel.Open();
@@ -67,7 +67,7 @@ public class MainPanel : CBallPanel
         Button_Play.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Play_main");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             // The home panel is closed before the game world is built.
             Close();
             _curScene.GameWorldCreate();
@@ -75,7 +75,7 @@ public class MainPanel : CBallPanel
         Button_Rate.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Rate_main");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_ButtonClick);
             _curScene.PanelMgr.RatePanel.Open();
         });
         // Applies the saved audio flags once at startup so the volumes match the sprites before

@@ -50,10 +50,10 @@ public class PausePanel : CBallPanel
         // registered at that moment.
         _curScene = WEntry.instance.GetManager<SceneManager>().GetLogic<StandardGameScene>();
 
-        _effect_on_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, "btn_sound_on");
-        _effect_off_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, "btn_sound_off");
-        _bgm_on_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, "btn_music_on");
-        _bgm_off_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, "btn_music_off");
+        _effect_on_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, MyDefine.btn_sound_on);
+        _effect_off_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, MyDefine.btn_sound_off);
+        _bgm_on_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, MyDefine.btn_music_on);
+        _bgm_off_Sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.ui, MyDefine.btn_music_off);
 
         // Runs after the sprites are loaded so the buttons show the saved state the first time the
         // panel appears.
@@ -62,20 +62,20 @@ public class PausePanel : CBallPanel
         Button_continue.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Continue_pause");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             _curScene.GamePause(false);
         });
 
         Button_Restart.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Restart_pause");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             _curScene.ReStart();
         });
 
         button_effect.onClick.AddListener(() =>
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             // Flips the saved flag, then RefreshAudioState applies it to both the button sprite
             // and the manager volume.
             NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicEffectOnOff;
@@ -85,7 +85,7 @@ public class PausePanel : CBallPanel
         button_sound.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Sound_pause");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff = !NormalSingleton<PlayerInfoData>.Instance.MusicBGMOnOff;
             RefreshAudioState();
         });
@@ -93,7 +93,7 @@ public class PausePanel : CBallPanel
         Button_Home.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Back_pause");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             _curScene.BackToHome();
         });
     }

@@ -330,7 +330,7 @@ public class PlayerInfoData : NormalSingleton<PlayerInfoData>
 
         {
 
-            PlayerPrefs.SetInt("HasRated", value == true ? 1 : 0);
+            PlayerPrefs.SetInt("HasRated", value ? 1 : 0);
 
         }
 
@@ -354,7 +354,7 @@ public class PlayerInfoData : NormalSingleton<PlayerInfoData>
 
         {
 
-            PlayerPrefs.SetInt("MusicBGMOnOff", value == true ? 1 : 0);
+            PlayerPrefs.SetInt("MusicBGMOnOff", value ? 1 : 0);
 
         }
 
@@ -392,7 +392,7 @@ public class PlayerInfoData : NormalSingleton<PlayerInfoData>
 
         // The key is "ShopItem" followed by the id. 0 means not owned and 1 means owned, as
         // written by OnBuyItem.
-        return PlayerPrefs.GetInt($"ShopItem" + key, 0);
+        return PlayerPrefs.GetInt("ShopItem" + key, 0);
 
     }
 
@@ -400,7 +400,7 @@ public class PlayerInfoData : NormalSingleton<PlayerInfoData>
 
     {
 
-        PlayerPrefs.SetInt($"ShopItem" + key, 1);
+        PlayerPrefs.SetInt("ShopItem" + key, 1);
 
     }
 
@@ -420,7 +420,7 @@ public class PlayerInfoData : NormalSingleton<PlayerInfoData>
 
         {
 
-            PlayerPrefs.SetInt("MusicEffectOnOff", value == true ? 1 : 0);
+            PlayerPrefs.SetInt("MusicEffectOnOff", value ? 1 : 0);
 
         }
 

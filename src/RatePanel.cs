@@ -94,7 +94,7 @@ public class RatePanel : CBallPanel
         Button_rate.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Rate_rate");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             MagicSDKUtil.RateUs();
             NormalSingleton<PlayerInfoData>.Instance.HasRated = true;
         });
@@ -102,7 +102,7 @@ public class RatePanel : CBallPanel
         Button_idea.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Mail_rate");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             SendEmail.SendEmailToUS();
 
         });
@@ -110,7 +110,7 @@ public class RatePanel : CBallPanel
         Button_thanks.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("No_rate");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             Close(false);
 
         });

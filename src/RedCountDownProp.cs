@@ -20,7 +20,7 @@ public class RedCountDownProp : WPoolUIComponent
 
     Image imgMask;
 
-    public RedCountDownProp(Transform parent, Vector2 localPosition, Camera worldCamera, Canvas curCanvas) : base("RedCountDownProp", parent)
+    public RedCountDownProp(Transform parent, Vector2 worldPosition, Camera worldCamera, Canvas curCanvas) : base("RedCountDownProp", parent)
 
     {
 
@@ -40,7 +40,7 @@ public class RedCountDownProp : WPoolUIComponent
 
         // The world point is projected through worldCamera, then mapped into the canvas's local
         // space using the canvas's own camera.
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         _imgBg.transform.localPosition = canvasPos;
 
@@ -86,10 +86,8 @@ public class RedCountDownProp : WPoolUIComponent
 
         Debug.Log("show con time is  " + time);
 
-        float curTime = time;
-
         // The fill runs from 1 to 0 linearly over the given time. A time of 0 divides by zero.
-        DOVirtual.Float(curTime, 0, time, (value) =>
+        DOVirtual.Float(time, 0, time, (value) =>
 
         {
 

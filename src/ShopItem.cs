@@ -80,7 +80,7 @@ public class ShopItem : WPoolUIComponent
 
         {
 
-            WEntry.instance.GetManager<WAudioManager>().Play(10008);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_BallSkinChange);
 
             shopPanel.OnClickBuyItem(curShopIndex);
 
@@ -92,7 +92,7 @@ public class ShopItem : WPoolUIComponent
 
         {
 
-            WEntry.instance.GetManager<WAudioManager>().Play(10008);
+            WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_BallSkinChange);
 
             shopPanel.OnSelectItem(curShopIndex);
 

@@ -46,14 +46,14 @@ public class ShopPanel : CBallPanel
         Text_Title = this.GetComponentInNode<Text>("Text_Title");
         money_count = this.GetComponentInNode<Text>("money_count");
         goldAdd_text = this.GetComponentInNode<Text>("goldAdd_text");
-        goldAdd_text.text = "+" + 100;
+        goldAdd_text.text = "+" + MyDefine.GoldAddOnWatchShopAds;
         Button_Back = this.GetComponentInNode<Button>("Button_Back");
         Button_watchads = this.GetComponentInNode<Button>("Button_watchads");
         _content = this.GetComponentInNode<RectTransform>("Content");
 
         Button_Back.onClick.AddListener(() =>
         {
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             Close(false);
             _curScene.PanelMgr.MainPanel.Open(false);
         });
@@ -61,7 +61,7 @@ public class ShopPanel : CBallPanel
         Button_watchads.onClick.AddListener(() =>
         {
             MagicSingleton<MagicSdk>.Instance.onEvent("Video_shop");
-            WEntry.instance.GetManager<WAudioManager>().Play(10010);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
             // Needs a ready video, plays left today and no reward still waiting.
             if (MagicSingleton<MagicSdk>.Instance.HasVideo() && NormalSingleton<PlayerInfoData>.Instance.TodayLeftBuyCount > 0 && _enableClickAdBtn)
             {
@@ -71,7 +71,7 @@ public class ShopPanel : CBallPanel
                 // are given whether or not the video is watched to the end.
                 DOVirtual.DelayedCall(2f, () =>
                 {
-                    NormalSingleton<PlayerInfoData>.Instance.PlayerGold += 100;
+                    NormalSingleton<PlayerInfoData>.Instance.PlayerGold += MyDefine.GoldAddOnWatchShopAds;
                     WEntry.instance.GetManager<WAudioManager>().Play(100);
 
                     // Spends one of today's plays; at 0 the button becomes inactive on refresh.
@@ -142,7 +142,7 @@ public class ShopPanel : CBallPanel
     public void OnClickBuyItem(int shopKey)
     {
 
-        WEntry.instance.GetManager<WAudioManager>().Play(10010);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
         if (_index_BallRowData_Dic.ContainsKey(shopKey))
         {
             // Price check comes first, so gold never goes below zero here; an unknown key does

@@ -21,7 +21,7 @@ public class TextAddScoreComponent : WPoolUIComponent
 
  
 
-    public TextAddScoreComponent(Transform parent, Vector2 localPosition, string content, Color textColor,Camera worldCamera, Canvas curCanvas) : base("Text_addScore", parent)
+    public TextAddScoreComponent(Transform parent, Vector2 worldPosition, string content, Color textColor,Camera worldCamera, Canvas curCanvas) : base("Text_addScore", parent)
 
     {
 
@@ -38,7 +38,7 @@ public class TextAddScoreComponent : WPoolUIComponent
 
         Vector2 canvasPos;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         _text.transform.localPosition = canvasPos;
 

@@ -24,7 +24,7 @@ public class TextEffectComponent : WPoolUIComponent
 
  
 
-    public TextEffectComponent(Transform parent, Vector2 localPosition, string content, Color textColor, Camera worldCamera, Canvas curCanvas) : base("Text_addScore", parent)
+    public TextEffectComponent(Transform parent, Vector2 worldPosition, string content, Color textColor, Camera worldCamera, Canvas curCanvas) : base("Text_addScore", parent)
 
     {
 
@@ -40,7 +40,7 @@ public class TextEffectComponent : WPoolUIComponent
 
         Vector2 canvasPos;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         _text.transform.localPosition = canvasPos;
 

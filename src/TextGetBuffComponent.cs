@@ -25,7 +25,7 @@ public class TextGetBuffComponent : WPoolUIComponent
 
  
 
-    public TextGetBuffComponent(Transform parent, Vector2 localPosition, string content, Color textColor, Camera worldCamera, Canvas curCanvas) : base("Text_getBuff", parent)
+    public TextGetBuffComponent(Transform parent, Vector2 worldPosition, string content, Color textColor, Camera worldCamera, Canvas curCanvas) : base("Text_getBuff", parent)
 
     {
 
@@ -41,7 +41,7 @@ public class TextGetBuffComponent : WPoolUIComponent
 
         Vector2 canvasPos;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(localPosition), curCanvas.worldCamera, out canvasPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(curCanvas.transform as RectTransform, worldCamera.WorldToScreenPoint(worldPosition), curCanvas.worldCamera, out canvasPos);
 
         _text.transform.localPosition = canvasPos;
 

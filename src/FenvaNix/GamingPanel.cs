@@ -53,7 +53,7 @@ namespace FenvaNix
             _button_pause.onClick.AddListener(() =>
             {
                 MagicSingleton<MagicSdk>.Instance.onEvent("Pause");
-                WEntry.instance.GetManager<WAudioManager>().Play(10010);
+                WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.Audio_ButtonClick);
                 _curScene.GamePause(true);
             });
             // Touches before OnWorldCreate, or after OnGameClean, are ignored so no board is asked
@@ -170,7 +170,7 @@ namespace FenvaNix
         {
             base.UpdateLanguage(currentLanguage);
             // The count 10 is passed into the localized add-balls text.
-            Text_toAddBalls.text = string.Format(WTools.GetLanguageText(10003, ClientConfig.LANGUAGE), 10);
+            Text_toAddBalls.text = string.Format(WTools.GetLanguageText(10003, ClientConfig.LANGUAGE), MyDefine.GameBeginAdBallCount);
             Text_DragToMov.text = WTools.GetLanguageText(10004, ClientConfig.LANGUAGE);
         }
         protected override void Opened()
