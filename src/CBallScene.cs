@@ -65,7 +65,7 @@ public class CBallScene : WScene
                 typeof(WUIEffectPool),
                 typeof(WShaderPool),
                 typeof(WAudioPool),
-                typeof(WMainfestPool),
+                typeof(WManifestPool),
                 typeof(WSheetDataPool),
             }, true);
         base.DoClean();
@@ -81,12 +81,12 @@ public class CBallScene : WScene
 	public virtual T GetEntityByChildren<T>(Transform childTf) where T : CBallEntity
 	{
 		// Always returns null here. Subclasses are expected to override it.
-		return (T)((object)null);
+		return null;
 	}
 
 	public virtual T GetGameManager<T>() where T : CBallEntity
 	{
-		return (T)((object)null);
+		return null;
 	}
 
 	/// <summary>
@@ -95,15 +95,15 @@ public class CBallScene : WScene
 	/// </summary>
 	public T GetCamera<T>() where T : WCamera
 	{
-		Type typeFromHandle = typeof(T);
+		Type cameraType = typeof(T);
 		foreach (WCamera wcamera in this._type2LCameraDict.Values)
 		{
-			if (wcamera.GetType().IsSubclassOf(typeFromHandle) || wcamera.GetType() == typeFromHandle)
+			if (wcamera.GetType().IsSubclassOf(cameraType) || wcamera.GetType() == cameraType)
 			{
-				return (T)((object)wcamera);
+				return (T)wcamera;
 			}
 		}
-		return (T)((object)null);
+		return null;
 	}
 
 	public override void DoOnGUI()

@@ -155,16 +155,16 @@ public static class MagicSDKUtil {
             int len = str.Length;
             string headStr = string.Empty;
             string bodyStr = string.Empty;
-            bool isHead = false;
-            bool readFlag = false;
+            bool inBody = false;
+            bool inBraces = false;
 
             for (int i = 0; i < len; i++) {
                 bool insert = str[i] != ' ' && str[i] != '\n' && str[i] != '\t';
                 if (str[i] == '{') {
-                    readFlag = true;
+                    inBraces = true;
                 } else if (str[i] == '}') {
-                    readFlag = false;
-                    isHead = false;
+                    inBraces = false;
+                    inBody = false;
                     // Head and body are compared and reset at each closing brace, so one block
                     // never leaks into the next.
                     if (string.Compare(keyStr, headStr) == 0) {
@@ -173,11 +173,11 @@ public static class MagicSDKUtil {
                         headStr = string.Empty;
                         bodyStr = string.Empty;
                     }
-                } else if (str[i] == '=' && readFlag) {
-                    isHead = true;
-                } else if (insert && (!isHead) && readFlag) {
+                } else if (str[i] == '=' && inBraces) {
+                    inBody = true;
+                } else if (insert && (!inBody) && inBraces) {
                     headStr += str[i];
-                } else if (isHead && insert) {
+                } else if (inBody && insert) {
                     bodyStr += str[i];
                 }
             }

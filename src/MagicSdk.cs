@@ -17,8 +17,8 @@ public class MagicSdk : MagicSingleton<MagicSdk> {
     /// </summary>
     private void Awake() {
         if (Application.platform == RuntimePlatform.Android) {
-            AndroidJavaClass jcls = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            activity = jcls.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
             sdkClass = new AndroidJavaClass("com.magic.lib.SDKAgent");
 
             umengClass = new AndroidJavaClass("com.umeng.analytics.game.UMGameAgent");

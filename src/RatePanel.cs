@@ -139,7 +139,7 @@ public class RatePanel : CBallPanel
                 // State 1 shows rate_1; any other state shows rate_2, so exactly one layout is
                 // visible.
                 rate_1.gameObject.SetActive(state == 1);
-                rate_2.gameObject.SetActive(!(state == 1));
+                rate_2.gameObject.SetActive(state != 1);
             }
         }, true);
     }

@@ -32,7 +32,7 @@ public class ShopItem : WPoolUIComponent
     /// <summary>
     /// Shop index, compared directly with the saved CurSelectSkin id, so it uses the same id space.
     /// </summary>
-    public int CurIndex;
+    public int ShopKey;
 
  
 
@@ -42,7 +42,7 @@ public class ShopItem : WPoolUIComponent
 
     ShopPanel _curShopPanel;
 
-    public ShopItem(Transform parent,int curShopIndex, ShopPanel shopPanel, bool bIsOwnNow,int needGold, Sprite sprite) : base("ShopItem", parent)
+    public ShopItem(Transform parent,int shopKey, ShopPanel shopPanel, bool bIsOwnNow,int needGold, Sprite sprite) : base("ShopItem", parent)
 
     {
 
@@ -62,13 +62,13 @@ public class ShopItem : WPoolUIComponent
 
         _curShopPanel = shopPanel;
 
-        CurIndex = curShopIndex;
+        ShopKey = shopKey;
 
  
 
         // Highlighted only when this entry matches the saved selection. It is not refreshed here
         // when the selection changes.
-        SelectImg.gameObject.SetActive(CurIndex == PlayerInfoData.Instance.CurSelectSkin);
+        SelectImg.gameObject.SetActive(ShopKey == PlayerInfoData.Instance.CurSelectSkin);
 
         LockButton.gameObject.SetActive(!bIsOwnNow);
 
@@ -82,7 +82,7 @@ public class ShopItem : WPoolUIComponent
 
             WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_BallSkinChange);
 
-            shopPanel.OnClickBuyItem(curShopIndex);
+            shopPanel.OnClickBuyItem(shopKey);
 
         });
 
@@ -94,7 +94,7 @@ public class ShopItem : WPoolUIComponent
 
             WEntry.instance.GetManager<WAudioManager>().Play(FenvaNix.MyDefine.Audio_BallSkinChange);
 
-            shopPanel.OnSelectItem(curShopIndex);
+            shopPanel.OnSelectItem(shopKey);
 
         });
 
@@ -121,7 +121,7 @@ public class ShopItem : WPoolUIComponent
 
         UnLockButton.gameObject.SetActive(true);
 
-        _curShopPanel.OnSelectItem(CurIndex);
+        _curShopPanel.OnSelectItem(ShopKey);
 
     }
 

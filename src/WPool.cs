@@ -86,7 +86,7 @@ public class WPool : WLogic {
     protected virtual bool LoadBundle(string path, out AssetBundle bundle) {
         bundle = null;
         AssetBundleManifest manifest;
-        if (!WEntry.instance.GetLogic<WMainfestPool>().project2manifest.TryGetValue(EResourcesProject.Resources, out manifest) || manifest == null) {
+        if (!WEntry.instance.GetLogic<WManifestPool>().project2manifest.TryGetValue(EResourcesProject.Resources, out manifest) || manifest == null) {
             return true;
         }
         WPoolManager manager = WEntry.instance.GetManager<WPoolManager>();

@@ -827,7 +827,7 @@ public sealed class WVerifyCacheState : WGameState
         this._currentCheckTotalProgress = 0f;
         this._currentCheckLoadedProgress = 0f;
         this._currentCheckInLoadingProgress = 0f;
-        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WMainfestPool.project2versionInfoPath.GetEnumerator())
+        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WManifestPool.project2versionInfoPath.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
@@ -862,7 +862,7 @@ public sealed class WVerifyCacheState : WGameState
         this._currentCheckTotalProgress = 0f;
         this._currentCheckLoadedProgress = 0f;
         this._currentCheckInLoadingProgress = 0f;
-        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WMainfestPool.project2manifestPath.GetEnumerator())
+        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WManifestPool.project2manifestPath.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
@@ -910,7 +910,7 @@ public sealed class WVerifyCacheState : WGameState
             this._currentCheckTotalProgress = 0f;
             this._currentCheckLoadedProgress = 0f;
             this._currentCheckInLoadingProgress = 0f;
-            using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WMainfestPool.project2versionInfoPath.GetEnumerator())
+            using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WManifestPool.project2versionInfoPath.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
@@ -957,7 +957,7 @@ public sealed class WVerifyCacheState : WGameState
         // stored 7 becomes 8 here, and 9 on the next retry.
         this._pre_manifest_version_code++;
         PlayerPrefs.SetInt(WPlayerPrefsKey.Pre_manifest_version_code.ToString(), this._pre_manifest_version_code);
-        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WMainfestPool.project2manifestPath.GetEnumerator())
+        using (Dictionary<EResourcesProject, string>.Enumerator enumerator = WManifestPool.project2manifestPath.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {

@@ -163,7 +163,7 @@ public class PartsTests {
         Sprite(root, new Vector3(0, 0, 0));
         Sprite(root, new Vector3(4, 0, 0));
         Sprite(root, new Vector3(-10, 0, 0)).SetActive(false);
-        Bounds all = MyCommon.GetTransfromBounds(root.transform), active = MyCommon.GetTransfromBounds(root.transform, true);
+        Bounds all = MyCommon.GetTransformBounds(root.transform), active = MyCommon.GetTransformBounds(root.transform, true);
         Near(new Vector3(-3, 0, 0), all.center);
         Near(new Vector3(8, 1, 0), all.extents);
         Near(new Vector3(2, 0, 0), active.center);

@@ -34,22 +34,22 @@ public class StandardSceneLoader : FenvaNix.CBallSceneLoader
 	{
 		base.LoadOtherAssets();
 
-        BallRowData brd = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BallSheetData>().GetRowData(FenvaNix.MyDefine.Audio_BallHitBoard);
+        BallRowData ballRow = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BallSheetData>().GetRowData(10001);
         // Pools one ball entity per starting ball, so the first shots need no new instances.
-        WEntry.instance.GetLogic<WEntityPool>().Preload(brd.ballPath, (uint)this.sceneRowData.initBallCount, null, new object[0]);
-        BoardRowData brd2 = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BoardSheetData>().GetRowData(FenvaNix.MyDefine.Audio_BallHitBoard);
-        WEntry.instance.GetLogic<WEntityPool>().Preload(brd2.resPath, (uint)1, null, new object[0]);
-        BuffSheetData sheetData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BuffSheetData>();
+        WEntry.instance.GetLogic<WEntityPool>().Preload(ballRow.ballPath, (uint)this.sceneRowData.initBallCount, null, new object[0]);
+        BoardRowData boardRow = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BoardSheetData>().GetRowData(10001);
+        WEntry.instance.GetLogic<WEntityPool>().Preload(boardRow.resPath, 1, null, new object[0]);
+        BuffSheetData buffSheet = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BuffSheetData>();
         // Pools one instance of every buff listed in the buff sheet.
-        foreach (BuffRowData data in sheetData.key2RowDataDict.Values)
+        foreach (BuffRowData buffRow in buffSheet.key2RowDataDict.Values)
         {
-            WEntry.instance.GetLogic<WEntityPool>().Preload(data.buffPath, 1, null, new object[0]);
+            WEntry.instance.GetLogic<WEntityPool>().Preload(buffRow.buffPath, 1, null, new object[0]);
         }
-        EffectSheetData data00 = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>();
-        foreach (EffectRowData data0 in data00.key2RowDataDict.Values)
+        EffectSheetData effectSheet = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>();
+        foreach (EffectRowData effectRow in effectSheet.key2RowDataDict.Values)
         {
             // Pools ten of every effect in the effect sheet.
-            WEntry.instance.GetLogic<WEffectPool>().Preload(data0.resPath, 10, null, new object[0]);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(effectRow.resPath, 10, null, new object[0]);
         }
         // Pools UI parts for the floating score, gold and buff texts. ShopItem gets 30, the rest
         // get 10 each.

@@ -14,13 +14,13 @@ namespace FenvaNix
 			this._etype2Atlas = new Dictionary<EAtlasType, WAtlas>();
 		}
 
-		protected override void OnAssetLoadBack(string interim, UnityEngine.Object asset)
+		protected override void OnAssetLoadBack(string path, UnityEngine.Object asset)
 		{
-			base.OnAssetLoadBack(interim, asset);
+			base.OnAssetLoadBack(path, asset);
 			if (asset is GameObject)
 			{
-                WAtlas component = (asset as GameObject).GetComponent<WAtlas>();
-				if (component != null)
+                WAtlas atlas = (asset as GameObject).GetComponent<WAtlas>();
+				if (atlas != null)
 				{
 					// The asset name must equal an EAtlasType member name, otherwise Enum.Parse
 					// throws.
@@ -29,7 +29,7 @@ namespace FenvaNix
 					// a warning.
 					if (!this._etype2Atlas.ContainsKey(key))
 					{
-						this._etype2Atlas.Add(key, component);
+						this._etype2Atlas.Add(key, atlas);
 					}
 					else
 					{
@@ -38,7 +38,7 @@ namespace FenvaNix
 				}
 				else
 				{
-					Debug.LogError("图集 " + interim + " 加载完成，但是没有图集UGUIAtlas组件!");
+					Debug.LogError("图集 " + path + " 加载完成，但是没有图集UGUIAtlas组件!");
 				}
 			}
 		}

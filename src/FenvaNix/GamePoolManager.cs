@@ -22,7 +22,7 @@ namespace FenvaNix
 			this.AddLogic<WEntityPool>();
 			this.AddLogic<WEffectPool>();
 			this.AddLogic<WUIEffectPool>();
-			this.AddLogic<WMainfestPool>();
+			this.AddLogic<WManifestPool>();
 			this.AddLogic<WTexturePool>();
 			this.AddLogic<WSheetDataPool>();
 			this.AddLogic<WShaderPool>();

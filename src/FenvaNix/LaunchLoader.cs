@@ -23,21 +23,21 @@ namespace FenvaNix
 
 		private void LoadAllManifest()
 		{
-			WEntry.instance.GetLogic<WMainfestPool>().PreLoadAllManifest();
+			WEntry.instance.GetLogic<WManifestPool>().PreLoadAllManifest();
 		}
 
 		private void LoadAllShader()
 		{
 			string shaderBundleSuffix = WDefine.SHADER_SUFFIX + WDefine.BUNDLE_SUFFIX;
 			// Copies the keys into a list before the loop.
-			List<EResourcesProject> projects = WTools.ToDynList<EResourcesProject>(WEntry.instance.GetLogic<WMainfestPool>().project2manifest.Keys);
+			List<EResourcesProject> projects = WTools.ToDynList<EResourcesProject>(WEntry.instance.GetLogic<WManifestPool>().project2manifest.Keys);
             foreach (EResourcesProject project in projects)
 			{
 				AssetBundleManifest manifest;
-                if (WEntry.instance.GetLogic<WMainfestPool>().project2manifest.TryGetValue(project, out manifest) && manifest != null)
+                if (WEntry.instance.GetLogic<WManifestPool>().project2manifest.TryGetValue(project, out manifest) && manifest != null)
 				{
 					string[] bundleNames;
-                    if (WEntry.instance.GetLogic<WMainfestPool>().manifest2allbundlenames.TryGetValue(manifest, out bundleNames))
+                    if (WEntry.instance.GetLogic<WManifestPool>().manifest2allbundlenames.TryGetValue(manifest, out bundleNames))
 					{
 						for (int j = 0; j < bundleNames.Length; j++)
 						{
@@ -62,10 +62,10 @@ namespace FenvaNix
 			string bundleSuffix = ".asset.bundle";
 			// The indexer throws if there is no Resources manifest, so no null check is reached in
 			// that case.
-			AssetBundleManifest assetBundleManifest = WEntry.instance.GetLogic<WMainfestPool>().project2manifest[EResourcesProject.Resources];
+			AssetBundleManifest assetBundleManifest = WEntry.instance.GetLogic<WManifestPool>().project2manifest[EResourcesProject.Resources];
 			if (assetBundleManifest != null)
 			{
-				foreach (string bundleName in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[assetBundleManifest])
+				foreach (string bundleName in WEntry.instance.GetManager<WPoolManager>().GetLogic<WManifestPool>().manifest2allbundlenames[assetBundleManifest])
 				{
 					if (bundleName.Contains(sheetDataFolder) && bundleName.EndsWith(bundleSuffix))
 					{

@@ -5,7 +5,7 @@ using UnityEngine;
 /// 清单池: the version-info and manifest paths of every project, and the manifests themselves once
 /// PreLoadAllManifest has loaded them from the cache WVerifyCacheState filled.
 /// </summary>
-public class WMainfestPool : WPool {
+public class WManifestPool : WPool {
 
     public static Dictionary<EResourcesProject, string> project2versionInfoPath = new Dictionary<EResourcesProject, string>();
     public static Dictionary<EResourcesProject, string> project2manifestPath = new Dictionary<EResourcesProject, string>();
@@ -13,7 +13,7 @@ public class WMainfestPool : WPool {
     public Dictionary<EResourcesProject, AssetBundleManifest> project2manifest = new Dictionary<EResourcesProject, AssetBundleManifest>();
     public Dictionary<AssetBundleManifest, string[]> manifest2allbundlenames = new Dictionary<AssetBundleManifest, string[]>();
 
-    static WMainfestPool() {
+    static WManifestPool() {
         for (EResourcesProject project = EResourcesProject.Min + 1; project < EResourcesProject.Max; project++) {
             string prefix = WTools.GetAssetPathPrefix(project);
             project2versionInfoPath.Add(project, prefix + "/" + WDefine.version_info_asset_bundle_name);
