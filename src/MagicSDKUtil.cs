@@ -12,9 +12,9 @@ public static class MagicSDKUtil {
             case "0":
                 return NormalSingleton<PlayerInfoData>.Instance.HasRated;
             default:
-                int key = 1;
-                if (int.TryParse(interstitialStart, out key)) {
-                    return NormalSingleton<PlayerInfoData>.Instance.PlayTimeTrack >= key;
+                int minPlayCount = 1;
+                if (int.TryParse(interstitialStart, out minPlayCount)) {
+                    return NormalSingleton<PlayerInfoData>.Instance.PlayTimeTrack >= minPlayCount;
                 } else {
                     Debug.LogError("未找到参数interstitial_start_num" + interstitialStart);
                     return false;
@@ -69,9 +69,9 @@ public static class MagicSDKUtil {
             case "0":
             return NormalSingleton<PlayerInfoData>.Instance.HasRated;
         default:
-            int key = 1;
-            if (int.TryParse(bannerStart, out key)) {
-                return NormalSingleton<PlayerInfoData>.Instance.PlayTimeTrack >= key;
+            int minPlayCount = 1;
+            if (int.TryParse(bannerStart, out minPlayCount)) {
+                return NormalSingleton<PlayerInfoData>.Instance.PlayTimeTrack >= minPlayCount;
             } else {
                 Debug.LogError("未找到参数banner_start_num" + bannerStart);
                 return false;
